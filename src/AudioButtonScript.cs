@@ -1,0 +1,21 @@
+/*
+ * Toggles sound and music together from one button and shows the soundOn indicator whenever
+ * AudioManager reports sounds on.
+ */
+using UnityEngine;
+using UnityEngine.UI;
+
+public class AudioButtonScript : MonoBehaviour
+{
+    public GameObject soundOn;
+    void Start()
+    {
+        soundOn.gameObject.SetActive(AudioManager.instance.isSoundsOn);
+    }
+    public void SwitchSound()
+    {
+        AudioManager.instance.SwitchSound();
+        AudioManager.instance.SwitchMusic();
+        soundOn.gameObject.SetActive(AudioManager.instance.isSoundsOn);
+    }
+}

@@ -1,0 +1,51 @@
+using Object = UnityEngine.Object;
+using System;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+public class BuisnessManScript : Person
+{
+	public Button openPanelBtn;
+
+	void Start()
+	{
+		start = transform.position;
+		if(!anim)
+		{
+			anim = GetComponentInChildren<Animator>();
+		}
+		SellingPanelScript spS = main.canvas.gameObject.GetComponentInChildren<SellingPanelScript>(true);
+		if (spS == null)
+		{
+			Debug.LogError("cant find sellingPanelScript");
+		}
+		SetSellingPanel(spS);
+		anim.SetBool("Fly", true);
+		target = MainScript.gPoint;
+	}
+
+	public void Call()
+	{
+		canMove = true;
+	}
+
+	public void SetSellingPanel(SellingPanelScript sellingPanelScript)
+	{
+		openPanelBtn.onClick.RemoveAllListeners();
+		openPanelBtn.onClick.AddListener(delegate {
+			sellingPanelScript.Activate();
+		});
+	}
+
+	void Update()
+	{
+		if(canMove)
+		{
+			if(transform.position.y > target.transform.position.y)
+			{
+				transform.position = Vector3.Lerp(transform.position, target.position, moveSpeed * Time.deltaTime);
+			}
+		}
+	}
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+ 
+[ExecuteInEditMode]
+ public class ClearTrailRenderer : MonoBehaviour
+ {
+    public LineRenderer trail;
+    public int pointNumber = 5;
+    public Transform point1;
+    public Transform point2;
+    public float maxDistance = 1f;
+     
+     void Update()
+     {
+         if(trail.positionCount != pointNumber)
+         {
+             trail.positionCount = pointNumber;
+             return;
+         }
+ 
+         for(int i = 0; i < pointNumber;i++)
+         {
+             trail.SetPosition(i,Vector3.Lerp(point1.transform.position, point2.transform.position, (float)i / (float)pointNumber));
+         }
+ 
+        trail.startColor = Color.white * Mathf.Abs(point2.transform.position.y - transform.position.y) / maxDistance;
+        trail.endColor = new Color(1f, 1f, 1f, 0f);
+     }
+ }

@@ -1,0 +1,61 @@
+using UnityEngine;
+using UnityEngine.UI;
+using GameCore.Localization;
+
+public class LanguageChoosePanel : MonoBehaviour
+{
+    public GameObject languagePrefab;
+    public string path = "Country";
+    public Image langImage;
+    bool isCountrySet;
+    Localization[] localizations;
+
+    void Start()
+    {
+        localizations = Localizer.instance.GetLocalizations();
+        langImage.sprite = Resources.Load<Sprite>(path + "/" + Localizer.instance.Language);
+
+        //destroy old
+        if (transform.childCount > 0)
+        {
+            for (int i = transform.childCount - 1; i >= 0; i--)
+            {
+                Destroy(transform.GetChild(i).gameObject);
+            }
+        }
+
+        //create new
+        for (int i = 0; i < localizations.Length; i++)
+        {
+            GameObject gg = Instantiate(languagePrefab, transform);
+            Sprite sp = Resources.Load<Sprite>(path + "/" + localizations[i].langCode);
+            gg.GetComponent<Image>().sprite = sp;
+
+            int index = i;
+            gg.GetComponent<Button>().onClick.AddListener(() => { SetLang(localizations[index].langCode, sp); });
+        }
+    }
+
+    public void SetLang(string localization, Sprite sp)
+    {
+        Localizer.instance.SetLang(localization);
+        langImage.sprite = sp;
+
+        for(int i = 0; i < MainScript.instance.workshops.Count;i++)
+        {
+            MainScript.instance.workshops[i].RenameByLang();
+        }
+
+        TutorialScript.instance.ChangeLanguage();
+    }
+
+    public void SetLangImage()
+    {
+        if(!isCountrySet)
+        {
+            Debug.Log("Set lang image");
+            isCountrySet = true;
+            langImage.sprite = Resources.Load<Sprite>(path + "/" + Localizer.instance.Language);
+        }
+    }
+}

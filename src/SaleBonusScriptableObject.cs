@@ -1,0 +1,70 @@
+using GameCore.Localization;
+using Object = UnityEngine.Object;
+
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using Random = UnityEngine.Random;
+
+[CreateAssetMenu(fileName = "SaleBonusScriptableObject", menuName = "Baloonimals Store/Bonus Scripts/SaleBonusScriptableObject")]
+public class SaleBonusScriptableObject : BonusScriptableObject
+{
+	[Header("Имя бонуса")]
+	public string bonusName;
+	[Header("Иконка")]
+	public Sprite imageIcon;
+	[Header("Описание")]
+	public string desc;
+	[Header("Бонусы которые будут активированы")]
+	public string[] activatedBonuses;
+
+	public override Sprite GetImage(MainScript main)
+	{
+		return imageIcon;
+	}
+
+	public override string GetName(MainScript main)
+	{
+		return Localizer.instance.GetText(bonusName);
+	}
+
+	public override string GetDesc()
+	{
+		return Localizer.instance.GetText(desc);
+	}
+
+	public override void Save(MainScript main, string preStr)
+	{
+		preStr = base.name;
+		PlayerPrefs.SetInt(preStr + nameof (isBuyed), this.IsBuyed() ? 1 : 0);
+	}
+
+	public override void ResetSave(MainScript main, string preStr)
+	{
+		preStr = base.name;
+		PlayerPrefs.DeleteKey(preStr + nameof (isBuyed));
+	}
+
+	public override void Load(MainScript main, string preStr)
+	{
+		preStr = base.name;
+		isBuyed = PlayerPrefs.GetInt(preStr + nameof(isBuyed), 0) == 1;
+	}
+
+	protected override void Activate(MainScript main, Transform transform, string preStr)
+	{
+		List<BonusScriptableObject> bonuses = main.bonusPanel.bonuses;
+		for (int index1 = 0; index1 < bonuses.Count; ++index1)
+		{
+			for (int index2 = 0; index2 < this.activatedBonuses.Length; ++index2)
+			{
+				if(bonuses[index1].name == this.activatedBonuses[index2])
+				{
+					bonuses[index1].Buy(BonusesScript.instance, transform, preStr, true);
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class VerticalScrollRect : MonoBehaviour {
+
+    [Range(0, 1)]
+    public float normPosition = 0;
+
+	// Use this for initialization
+	void Start () {
+
+        SetPosition();
+	}
+
+    [ContextMenu("SetPosition")]
+    public void SetPosition()
+    {
+        GetComponent<VerticalScrollRect>().normPosition = normPosition;
+    }
+	
+	// Update is called once per frame
+	void Update () {
+		
+	}
+}
