@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using GameCore.Window.UI.Navigation;
 using UnityEngine.SceneManagement;
 
 public class CameraMove : MonoBehaviour

@@ -15,7 +15,7 @@ public class VerticalScrollRect : MonoBehaviour {
     [ContextMenu("SetPosition")]
     public void SetPosition()
     {
-        GetComponent<VerticalScrollRect>().normPosition = normPosition;
+        GetComponent<ScrollRect>().verticalNormalizedPosition = normPosition;
     }
 	
 	// Update is called once per frame
