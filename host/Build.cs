@@ -32,9 +32,6 @@ public static class Build
         return go;
     }
 
-    public static T Add<T>(GameObject go) where T : Component => go.AddComponent<T>();
-    public static T Add<T>(string name, Transform parent) where T : Component => Obj(name, parent).AddComponent<T>();
-
     // A UI object: a GameObject whose transform is a RectTransform (as Unity's UI objects are).
     public static RectTransform Panel(string name, Transform parent, bool active = true)
     {

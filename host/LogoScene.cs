@@ -57,7 +57,7 @@ public static class LogoScene
         logo.stegoPanel = stego.gameObject;
         logo.image = image;
         logo.explosion = Build.Image("Explosion", stego.transform);
-        logo.sprites = new[] { Build.Blank(), Assets.Blank("Logo1"), Assets.Blank("Logo2") };
+        logo.sprites = new[] { Build.Blank(), GameAssets.Blank("Logo1"), GameAssets.Blank("Logo2") };
         logo.anim = anim;
         logo.bubbleSound = AudioClip.Create("bubble", 4410, 1, 44100, false);
     }

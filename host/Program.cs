@@ -43,7 +43,7 @@ public static class Program
         Application.persistentDataPath = save;
         Screen.width = 1080; Screen.height = 1920;
         EngineLoop.Reset();
-        Assets.RegisterAll();
+        GameAssets.RegisterAll();
         Scenes.RegisterAll();
         SceneManager.LoadScene(LogoScene.Name);
         EngineLoop.RunFrame(Frame);
@@ -112,7 +112,9 @@ public static class Program
         else
         {
             Console.WriteLine("clicked " + path);
-            b.onClick.Invoke();
+            // As Unity's event system does, an exception in a handler is logged and play goes on.
+            try { b.onClick.Invoke(); }
+            catch (Exception e) { Debug.LogException(e); }
         }
         Frames(2);
     }

@@ -42,25 +42,25 @@ public static class ShopScene
         fps.enabled = false;
         var intro = new RuntimeAnimatorController { name = "CameraIntro" };
         intro.AddState("Intro", length: 0.1f, next: "Idle", events: new[] { Ev(0f, "Close") });   // YouCharackterScript.Close
-        intro.AddState("Idle", length: 1f, loop: true);
+        intro.AddState("Idle", loop: true);
         Anim(camGo, intro);
 
         B.Obj("EventSystem").AddComponent<EventSystem>();
 
         // ---- managers ----
         var pm = B.Obj("ParamsManager").AddComponent<ParamsManager>();
-        pm.wholeparams = Assets.wholeParams;
-        pm.charSet = Assets.charSet;
-        pm.allWorkshopParams = Assets.workshopParams;
-        pm.touchParams = Assets.touchParams;
-        pm.sellerCharParams = Assets.sellerParams;
+        pm.wholeparams = GameAssets.wholeParams;
+        pm.charSet = GameAssets.charSet;
+        pm.allWorkshopParams = GameAssets.workshopParams;
+        pm.touchParams = GameAssets.touchParams;
+        pm.sellerCharParams = GameAssets.sellerParams;
         pm.mapShopMultiplayer = mapShopMultiplayer;
 
         var am = B.Obj("AudioManager").AddComponent<AudioManager>();
         am.audioSourceSounds = B.Obj("Sounds", am.transform).AddComponent<AudioSource>();
         am.audioSourceMusic = B.Obj("Music", am.transform).AddComponent<AudioSource>();
         am.audioSourceMusic.loop = true;
-        am.soundSet = Assets.soundSet;
+        am.soundSet = GameAssets.soundSet;
 
         B.Obj("MyNotificationManager").AddComponent<MyNotificationManager>().LargeIcon = new Texture2D(2, 2);
 
@@ -86,7 +86,7 @@ public static class ShopScene
 
         // ---- world: points, ground, shop, businessman, floors, customers, cockroach ----
         Point("upperPoint", 0, 12);
-        Point("downPoint", 0, FirstFloorY - FloorStep * Assets.Floors);
+        Point("downPoint", 0, FirstFloorY - FloorStep * GameAssets.Floors);
         Point("waitPos", 2, 4);
         Point("getBaloonPoint", 1, 4);
         Point("gPoint", 3.5f, 5.5f);
@@ -98,7 +98,7 @@ public static class ShopScene
         ground.AddComponent<BoxCollider2D>().size = new Vector2(40, 1);
         B.Sprite("Road", ground.transform).transform.localScale = new Vector3(2000, 50, 1);
 
-        var shop = BuildShop(canvas);
+        var shop = BuildShop();
         BuildBuisnessMan();
         var floors = BuildFloors(out var buyButtonPrefab);
         var pool = BuildCustomers();
@@ -183,6 +183,14 @@ public static class ShopScene
         return new AnimationEvent { time = time, functionName = function, intParameter = i };
     }
 
+    // A controller whose states all loop (1 s each); the first is the default.
+    static RuntimeAnimatorController Loops(string name, params string[] states)
+    {
+        var c = new RuntimeAnimatorController { name = name };
+        foreach (var st in states) c.AddState(st, length: 1f, loop: true);
+        return c;
+    }
+
     static Animator Anim(GameObject go, RuntimeAnimatorController c)
     {
         var a = go.AddComponent<Animator>();
@@ -193,28 +201,26 @@ public static class ShopScene
     // "Idle" and a one-shot "Effect" on the trigger Effect (counters, texts).
     static RuntimeAnimatorController EffectCtrl()
     {
-        var c = new RuntimeAnimatorController { name = "Effect" };
-        c.AddState("Idle", length: 1f, loop: true);
+        var c = Loops("Effect", "Idle");
         c.AddState("Effect", length: 0.2f, next: "Idle");
         c.AddTransition(null, "Effect", "Effect");
         return c;
     }
 
-    // A window: Open on the trigger Open, Close on the trigger Close, which ends with the event closeEvent.
-    static RuntimeAnimatorController WindowCtrl(string closeEvent)
+    // A window: Open on the trigger Open, Close on the trigger Close, which ends with the event InvokeEvents.
+    static RuntimeAnimatorController WindowCtrl()
     {
-        var c = new RuntimeAnimatorController { name = "Window" };
-        c.AddState("Closed", length: 1f, loop: true);
+        var c = Loops("Window", "Closed");
         c.AddState("Open", length: 0.25f, next: "Opened");
         c.AddState("Opened", length: 1f, loop: true);
-        c.AddState("Close", length: 0.25f, next: "Closed", events: new[] { Ev(0.25f, closeEvent) });
+        c.AddState("Close", length: 0.25f, next: "Closed", events: new[] { Ev(0.25f, "InvokeEvents") });
         c.AddTransition(null, "Open", "Open");
         c.AddTransition(null, "Close", "Close");
         return c;
     }
 
     // ----------------------------------------------------------------------------------------------------------
-    static IAPController BuildIAP(Transform canvas)
+    static void BuildIAP(Transform canvas)
     {
         var go = B.Obj("IAPController");
         var iap = go.AddComponent<IAPController>();
@@ -232,7 +238,6 @@ public static class ShopScene
         noAdsIap.nonconsumable = true;
         noAdsIap.onPurchased = new UnityEvent();
         noAdsIap.onPurchased.AddPersistentListener(noAds.NoAds);
-        return iap;
     }
 
     static void BuildAds()
@@ -252,8 +257,7 @@ public static class ShopScene
         own.imgHorizontal = B.Button("Horizontal", adCanvas, own.GoToUrl).image;
         Btn("Close", own.imgVertical.transform, 440, 860, own.Close);
         Btn("Close", own.imgHorizontal.transform, 860, 440, own.Close);
-        // The promo image: the original fetched it from the publisher's server; here a file that ships beside the game
-        // stands in for it (its bytes are no picture, so the texture is a blank placeholder, like all the art here).
+        // The promo image came from the publisher's server; a file shipped with the game stands in (no picture: blank art).
         string promo = "file://" + Path.Combine(AppContext.BaseDirectory, "Resources", "AdsSettings.txt") + "?id=";
         own.verticalImageURL = promo;
         own.horizontalImageURL = promo;
@@ -273,19 +277,18 @@ public static class ShopScene
     }
 
     // ----------------------------------------------------------------------------------------------------------
-    static ShopScript BuildShop(Transform canvas)
+    static ShopScript BuildShop()
     {
         var go = B.Obj("Shop");
         go.transform.position = new Vector3(-1, 6, 0);
         var c = new RuntimeAnimatorController { name = "Shop" };
         c.AddState("Hidden", length: 1f, loop: true);
-        // The shop flies in and lands (papers fly out); landing enables it (the first visit, before any floor is bought).
+        // The shop flies in, papers fly out, landing enables it (first visit, no floor bought yet).
         c.AddState("Arrive", length: 2f, next: "Idle", events: new[] { Ev(1.5f, "PapersPlease"), Ev(2f, "MakeEnabled") });
         c.AddState("Idle", length: 1f, loop: true);
         c.AddState("Hello", length: 1f, next: "Idle");
         c.AddState("Work", length: 1f, loop: true);
-        c.AddState("Fly", length: 2f, next: "Gone", events: new[] { Ev(2f, "ResetAllProgress") });
-        c.AddState("Gone", length: 1f, loop: true);
+        c.AddState("Fly", length: 2f, next: "Hidden", events: new[] { Ev(2f, "ResetAllProgress") });   // sold: flies away, a new one comes
         c.AddTransition("Hidden", "NoFly", "Idle");
         c.AddTransition("Hidden", "Appear", "Arrive");
         c.AddTransition("Idle", "Hello", "Hello");
@@ -300,8 +303,7 @@ public static class ShopScene
         s.bonusImageCoins = B.Blank("shopBonusCoins");
         s.bonusImageDimonds = B.Blank("shopBonusGems");
         s.papersEffect = B.Obj("Papers", go.transform).AddComponent<ParticleSystem>();
-        var wc = WorldCanvas(go.transform);
-        s.openShopButton = Btn("OpenShopButton", wc, 0, 150, s.Open);   // the loudspeaker
+        s.openShopButton = Btn("OpenShopButton", WorldCanvas(go.transform), 0, 150, s.Open);   // the loudspeaker
         return s;
     }
 
@@ -309,9 +311,7 @@ public static class ShopScene
     {
         var go = B.Obj("BuisnessMan");
         go.transform.position = new Vector3(3.5f, 16, 0);
-        var c = new RuntimeAnimatorController { name = "BuisnessMan" };
-        c.AddState("Idle", length: 1f, loop: true);
-        c.AddState("Fly", length: 1f, loop: true);
+        var c = Loops("BuisnessMan", "Idle", "Fly");
         c.AddTransition("Idle", "Fly", "Fly");
         Anim(go, c);
         go.AddComponent<BoxCollider2D>().size = new Vector2(1.5f, 3);
@@ -319,8 +319,7 @@ public static class ShopScene
         var man = go.AddComponent<BuisnessManScript>();
         man.moveSpeed = 2;
         man.openPanelBtn = Btn("SellButton", WorldCanvas(go.transform, 200, 300), 0, 0, null);
-        var jet = B.Obj("Jet", go.transform);
-        jet.transform.localPosition = new Vector3(0, -1.5f, 0);
+        var jet = B.Sprite("Jet", go.transform, new Vector3(0, -1.5f, 0)).gameObject;
         jet.AddComponent<ParticleSystem>();
         jet.AddComponent<EmitParticlesBySpeed>();
         var trail = B.Obj("Trail", go.transform);
@@ -342,7 +341,6 @@ public static class ShopScene
 
         var effect = Prefab(B.Obj("BuildEffect"));
         effect.AddComponent<ParticleSystem>();
-
         // The buy button: a world button with the coin-and-price button "CoinNText" and a bobbing Animator.
         var bb = B.Panel("BuyButton", null);
         bb.localScale = Vector3.one * 0.01f;
@@ -352,17 +350,14 @@ public static class ShopScene
         bb.gameObject.AddComponent<Button>().targetGraphic = buy;
         var coin = B.Button("CoinNText", bb, (UnityAction)null);
         B.Text("Text", coin.transform, "");
-        var bob = new RuntimeAnimatorController { name = "BuyButton" };
-        bob.AddState("Idle", length: 1f, loop: true);
-        Anim(coin.gameObject, bob);
+        Anim(coin.gameObject, Loops("BuyButton", "Idle"));
         buyButtonPrefab = Prefab(bb.gameObject);
 
         var root = B.Obj("Workshops");
-        var ws = root.AddComponent<WarehousSetPosScript>();
-        ws.betweenDistance = FloorStep;
+        root.AddComponent<WarehousSetPosScript>().betweenDistance = FloorStep;
         int layer = LayerMask.NameToLayer("Workshop");
         var list = new List<WorkshopScript>();
-        for (int i = 0; i < Assets.Floors; i++)
+        for (int i = 0; i < GameAssets.Floors; i++)
         {
             var go = B.Obj("Workshop" + (i + 1), root.transform);
             go.layer = layer;
@@ -411,10 +406,7 @@ public static class ShopScene
 
     static List<CharacterScript> BuildCustomers()
     {
-        var c = new RuntimeAnimatorController { name = "Customer" };
-        c.AddState("Walk", length: 1f, loop: true);
-        c.AddState("Stand", length: 1f, loop: true);
-        c.AddState("Hold", length: 1f, loop: true);
+        var c = Loops("Customer", "Walk", "Stand", "Hold");
         c.AddTransition("Walk", "Idle", "Stand");
         c.AddTransition("Stand", "Idle", "Walk", false);
         c.AddTransition(null, "GetBaloon", "Hold");
@@ -431,7 +423,7 @@ public static class ShopScene
             ch.moveSpeed = 2;
             var body = B.Sprite("Body", go.transform);
             body.transform.localScale = new Vector3(5, 5, 1);
-            body.sprite = Assets.charSet.scins[i % Assets.charSet.scins.Length];
+            body.sprite = GameAssets.charSet.scins[i % GameAssets.charSet.scins.Length];
             var sheet = body.gameObject.AddComponent<SpriteSheetAnimatorScript>();
             sheet.anims.Add(new Anim { name = "Idle", row = 0, framesCount = 1 });
             sheet.anims.Add(new Anim { name = "Move", row = 1, framesCount = 4 });
@@ -456,24 +448,20 @@ public static class ShopScene
     {
         var go = B.Obj("Cockroach");
         go.transform.position = new Vector3(-20, 0, -1);
-        var c = new RuntimeAnimatorController { name = "Cockroach" };
-        c.AddState("Stay", length: 1f, loop: true);
-        c.AddState("Run", length: 0.5f, loop: true);
-        c.AddState("Dead", length: 1f, next: "Gone", events: new[] { Ev(0.5f, "GiveMoney"), Ev(1f, "Disactivate") });
-        c.AddState("Gone", length: 1f, loop: true);
+        var c = Loops("Cockroach", "Stay", "Run");
+        c.AddState("Dead", length: 1f, next: "Stay", events: new[] { Ev(0.5f, "GiveMoney"), Ev(1f, "Disactivate") });
         c.AddTransition("Stay", "Move", "Run");
         c.AddTransition("Run", "Move", "Stay", false);
         c.AddTransition("Stay", "Dead", "Dead");
         c.AddTransition("Run", "Dead", "Dead");
-        c.AddTransition("Gone", "Move", "Run");
         Anim(go, c);
         B.Sprite("Body", go.transform).transform.localScale = new Vector3(50, 25, 1);
         var r = go.AddComponent<CockroachScript>();
         r.waitTimeInMinutesFrom = 1;
         r.waitTimeInMinutesTo = 2;
         r.birka = B.Sprite("birka", go.transform, new Vector3(0, 0.5f, 0)).gameObject;
-        r.settingsPerWorkshop = new RoachSettingsPerWorkshop[Assets.Floors];
-        for (int i = 0; i < Assets.Floors; i++)
+        r.settingsPerWorkshop = new RoachSettingsPerWorkshop[GameAssets.Floors];
+        for (int i = 0; i < GameAssets.Floors; i++)
             r.settingsPerWorkshop[i] = new RoachSettingsPerWorkshop { giveMoneyTime = 5 + 5 * i, chanceRange = 3 };
         Btn("Button", WorldCanvas(go.transform, 150, 100), 0, 0, r.Kill);   // tapping the roach
         return r;
@@ -535,7 +523,8 @@ public static class ShopScene
         bonus.closeButton = Btn("CloseBonusesButton", top, 0, 0, () => bonus.gameObject.SetActive(false), "close", false);
         you.openButton = Btn("CharacterButton", top, 0, 0, you.Activate, "character_title");
         B.Image("Notification", you.openButton.transform).gameObject.AddComponent<NotificationPoint>();
-        you.closeButton = Btn("CharacterCloseButton", top, 0, 0, you.Close, "close", false);
+        // Takes the open button's place (SwitchButtons copies the rect); not in the upper panel, which the tutorial dims.
+        you.closeButton = Btn("CharacterCloseButton", canvas, 0, 880, you.Close, "close", false);
         you.closeButton.gameObject.AddComponent<CopyRectTransform>().original = (RectTransform)you.openButton.transform;
         main.openMapBtn = Btn("MapButton", top, 0, 0, null, "map");
         main.optionsPanel = options;
@@ -551,9 +540,7 @@ public static class ShopScene
         bonus.openCoinsButton = Btn("CoinsButton", main.moneyText.transform.parent, 250, 0, () => bonus.Open(1));
         bonus.openDimondsButton = Btn("DimondsButton", main.dimondsText.transform.parent, 250, 0, () => bonus.Open(2));
 
-        var tabCtrl = new RuntimeAnimatorController { name = "Tab" };
-        tabCtrl.AddState("Off", length: 1f, loop: true);
-        tabCtrl.AddState("On", length: 1f, loop: true);
+        var tabCtrl = Loops("Tab", "Off", "On");
         tabCtrl.AddTransition("Off", "Opened", "On");
         tabCtrl.AddTransition("On", "Opened", "Off", false);
         var tabs = B.Panel("Tabs", panel.transform);
@@ -618,8 +605,7 @@ public static class ShopScene
         bonus.plankGreen = B.Blank("plankGreen");
         bonus.plankPurple = B.Blank("plankPurple");
         bonus.moneySprites = new[] { B.Blank("markCoins"), B.Blank("markGems"), B.Blank("markStore") };
-        var fx = Prefab(B.Obj("BuyingEffect"));
-        bonus.buyingEffect = fx.AddComponent<ParticleSystem>();
+        bonus.buyingEffect = Prefab(B.Obj("BuyingEffect")).AddComponent<ParticleSystem>();
         main.bonusPanel = bonus;
         return bonus;
     }
@@ -649,7 +635,7 @@ public static class ShopScene
 
     static void BuildCharacterPanel(RectTransform canvas, YouCharackterScript you, RuntimeAnimatorController effect)
     {
-        // Starts open: FetchParams and YouCharackterScript.Start fill it (GetComponentInChildren sees active objects only);
+        // Starts open, as FetchParams and YouCharackterScript.Start need (GetComponentInChildren sees active objects only);
         // the camera's intro animation closes it after the first frame.
         var panel = B.Image("CharacterPanel", canvas);
         At(panel, 0, -50, 1080, 1700);
@@ -673,7 +659,7 @@ public static class ShopScene
         var outfits = B.Panel("Outfits", panel.transform);
         At(outfits, 0, -550, 1000, 400);
         outfits.gameObject.AddComponent<HorizontalLayoutGroup>();
-        you.clothesUpgrades = new Transform[Assets.sellerParams.upgrades.Length];
+        you.clothesUpgrades = new Transform[GameAssets.sellerParams.upgrades.Length];
         for (int i = 0; i < you.clothesUpgrades.Length; i++)
         {
             var slot = B.Panel("Outfit" + i, outfits);
@@ -689,8 +675,7 @@ public static class ShopScene
         }
     }
 
-    // One character stat: its panel (Name, Level, Desc, ProgressBar/Progress|Text|Crystal, Button), filled as
-    // the inspector's FetchParams fills it.
+    // One character stat and its panel, filled as the inspector's FetchParams fills it.
     static Param Stat(Transform parent, string name, float y, string key, double cost)
     {
         var panel = B.Image(name, parent);
@@ -747,8 +732,7 @@ public static class ShopScene
 
     static void BuildTutorial(RectTransform canvas, TutorialScript tutorial)
     {
-        var c = new RuntimeAnimatorController { name = "TutorialText" };
-        c.AddState("Shown", length: 1f, loop: true);
+        var c = Loops("TutorialText", "Shown");
         c.AddState("Close", length: 0.25f, next: "Open");
         c.AddState("Open", length: 0.25f, next: "Shown");
         c.AddTransition(null, "NextPhase", "Close");
@@ -758,9 +742,7 @@ public static class ShopScene
         Txt("Text", B.Image("Bubble", panel).transform, 0, 0);
         tutorial.textPanel = panel;
 
-        var f = new RuntimeAnimatorController { name = "Finger" };
-        f.AddState("Point", length: 1f, loop: true);
-        f.AddState("Tap", length: 0.5f, loop: true);
+        var f = Loops("Finger", "Point", "Tap");
         f.AddState("Swipe", length: 1f, next: "Point");
         f.AddTransition(null, "Restart", "Point");
         f.AddTransition("Point", "Tap", "Tap");
@@ -822,13 +804,13 @@ public static class ShopScene
         main.mapPrefab = Prefab(map.gameObject);
     }
 
-    // The welcome-back panel and the money window (no elapsed time, no second ad): opened by MainScript into the
-    // canvas; closing plays Close, whose end pays what is left (GreetingPanelSettings.Close) and destroys the window.
+    // The welcome-back panel and the money window (no time away, no second ad), opened by MainScript into the canvas;
+    // Close plays the close animation, whose end pays what is left (GreetingPanelSettings.Close) and destroys it.
     static GameObject Greeting(string name, bool welcome)
     {
         var root = B.Image(name, null);
         At(root, 0, 0, 900, 1200);
-        Anim(root.gameObject, WindowCtrl("InvokeEvents"));
+        Anim(root.gameObject, WindowCtrl());
         var events = root.gameObject.AddComponent<EventsForAnimator>();
         var g = root.gameObject.AddComponent<GreetingPanelSettings>();
         if (welcome)

@@ -427,6 +427,7 @@ public class MainScript : MonoBehaviour
 
     void ActivateRoach()
     {
+        cockroach.gameObject.SetActive(true);
         cockroach.Activate();
     }
 

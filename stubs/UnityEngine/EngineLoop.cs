@@ -23,6 +23,8 @@ namespace UnityEngine
         internal static int suppressWake;
         internal static string pendingScene;
         internal static AsyncOperation pendingOperation;
+        /// <summary>Service callbacks that arrive on the next frame, as a real SDK's do.</summary>
+        internal static List<Action> nextFrame = new List<Action>();
 
         /// <summary>True once Application.Quit was called.</summary>
         public static bool HasQuit { get; internal set; }
@@ -30,7 +32,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var go in objects) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
-            objects.Clear(); behaviours.Clear(); invokes.Clear(); coroutines.Clear(); pendingDestroys.Clear();
+            objects.Clear(); behaviours.Clear(); nextFrame.Clear(); invokes.Clear(); coroutines.Clear(); pendingDestroys.Clear();
             building = inFrame = false; suppressWake = 0; pendingScene = null; pendingOperation = null; HasQuit = false;
             Time.Reset();
             Input.Clear();
@@ -46,6 +48,9 @@ namespace UnityEngine
             try
             {
                 Time.Advance(deltaTime);
+                var arrived = nextFrame.ToArray();
+                nextFrame.Clear();
+                foreach (var a in arrived) a();
                 var snapshot = behaviours.ToArray();
                 foreach (var b in snapshot)
                     if (b is MonoBehaviour mb && mb.isLive && !mb.started && !mb.destroyed) { mb.started = true; Call(mb, "Start"); }

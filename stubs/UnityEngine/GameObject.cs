@@ -48,7 +48,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             var c = AddComponentRaw(type);
-            if (c is Behaviour b) b.Refresh();
+            foreach (var x in components.ToArray()) if (x is Behaviour b) b.Refresh(); // with what [RequireComponent] added
             return c;
         }
 

@@ -1,6 +1,6 @@
 // Stand-in for Unity Monetization (UnityEngine.Monetization), as UnityAdsProvider uses it: it
 // initializes at once, every placement is ready once initialized, and a shown ad calls back
-// ShowResult.Finished at once, as if watched to the end. No ad is fetched or displayed.
+// ShowResult.Finished on the next frame, as if watched to the end. No ad is fetched or displayed.
 namespace UnityEngine.Monetization
 {
     public enum ShowResult { Finished, Skipped, Failed }
@@ -20,7 +20,7 @@ namespace UnityEngine.Monetization
         public void Show(ShowAdFinishCallback callback)
         {
             Debug.Log("[Ads stand-in] ad " + placementId + " shown to the end");
-            if (callback != null) callback(ShowResult.Finished);
+            if (callback != null) EngineLoop.nextFrame.Add(() => callback(ShowResult.Finished));
         }
     }
 

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using GameCore.Localization;
 using UnityEngine;
 
-public static class Assets
+public static class GameAssets
 {
     public static WholeParams wholeParams;
     public static OpenTimeScriptableObject workshopParams;
@@ -22,10 +22,6 @@ public static class Assets
     public static readonly string[] Languages = { "English", "Russian" };
     public const int Floors = 9;
 
-    // Localisation keys this content asks for (besides the ones the code names).
-    public static readonly string[] Keys = {
-        "bonus_moneyFor4", "bonus_moneyPack", "bonus_dimondsSmall", "bonus_dimondsMiddle", "bonus_dimondsBig",
-        "bonus_noAds", "bonus_noAds_desc", "bonus_allDay", "bonus_allDay_desc", "bonus_sale", "bonus_sale_desc" };
 
     public static Sprite Blank(string name, int w = 64, int h = 64)
     {
@@ -49,7 +45,6 @@ public static class Assets
     public static void RegisterAll()
     {
         wholeParams = Make<WholeParams>("WholeParams");
-        wholeParams.debugMode = Environment.GetEnvironmentVariable("HOST_DEBUG") == "1";
 
         workshopParams = Make<OpenTimeScriptableObject>("workshopParams");
         workshopParams.bonusUpgradeMultiplayer = 10;
@@ -146,19 +141,19 @@ public static class Assets
         g0.gradeOf = g1.gradeOf = "dimondsX"; g0.grade = 0; g1.grade = 1;
 
         var t = Bonus<GiveMoneyForTimeBonusScript>("moneyFor4", D, 20, false);
-        t.bonusName = "bonus_moneyFor4"; t.imageIcon = Blank("moneyFor4"); t.giveMoneyTime = 4f;
+        t.bonusName = "bonus_instantprofit"; t.imageIcon = Blank("moneyFor4"); t.giveMoneyTime = 4f;
 
-        Pack("MoneyPack", D, 10, "bonus_moneyPack", 0, 5000, "sampleIAP", 1);
-        Pack("DimondsPackSmall", P, 0.99, "bonus_dimondsSmall", 50, 0, "dimonds_small", 0);
-        Pack("DimondsPackMiddle", P, 4.99, "bonus_dimondsMiddle", 300, 0, "dimonds_middle", 1);
-        Pack("DimondsPackBig", P, 9.99, "bonus_dimondsBig", 1000, 0, "dimonds_big", 2);
+        Pack("MoneyPack", D, 10, "bonus_coins", 0, 5000, "sampleIAP", 1);
+        Pack("DimondsPackSmall", P, 0.99, "bonus_gems_small", 50, 0, "dimonds_small", 0);
+        Pack("DimondsPackMiddle", P, 4.99, "bonus_gems_medium", 300, 0, "dimonds_middle", 1);
+        Pack("DimondsPackBig", P, 9.99, "bonus_gems_large", 1000, 0, "dimonds_big", 2);
 
         var n = Bonus<NoAdsBonusScript>("noAds", P, 2.99, true, 3);
-        n.bonusName = "bonus_noAds"; n.desc = "bonus_noAds_desc"; n.imageIcon = Blank("noAds"); n.iapName = "no_ads";
+        n.bonusName = "bonus_noads"; n.desc = "bonus_noads_desc"; n.imageIcon = Blank("noAds"); n.iapName = "no_ads";
         var a = Bonus<AllDayScript>("allDay", P, 3.99, true, 4);
-        a.bonusName = "bonus_allDay"; a.desc = "bonus_allDay_desc"; a.imageIcon = Blank("allDay"); a.iapName = "all_day";
+        a.bonusName = "bonus_allday"; a.desc = "bonus_allday_desc"; a.imageIcon = Blank("allDay"); a.iapName = "all_day";
         var s = Bonus<SaleBonusScriptableObject>("saleStarter", P, 7.99, true, 5);
-        s.bonusName = "bonus_sale"; s.desc = "bonus_sale_desc"; s.imageIcon = Blank("sale"); s.iapName = "sale_starter";
+        s.bonusName = "bonus_sale_starter"; s.desc = "bonus_sale_starter_desc"; s.imageIcon = Blank("sale"); s.iapName = "sale_starter";
         s.activatedBonuses = new[] { "noAds", "allDay", "DimondsPackMiddle" };
     }
 }
