@@ -111,6 +111,8 @@ public static class GameAssets
     {
         var b = Bonus<XBonusScript>(name, type, cost, !infinity);
         b.moneyCost0 = cost; b.bonusType = bonusType; b.xCost = x; b.infinity = infinity; b.workshops = floors;
+        // Income bought with coins starts over when the shop is sold; gem bonuses are "forever".
+        b.isSaveInReset = type != BonusScriptableObject.Selection.coins;
         return b;
     }
 
@@ -118,6 +120,8 @@ public static class GameAssets
     {
         var b = Bonus<AddMoneyBonusScript>(name, type, cost, false, prior);
         b.bonusName = key; b.imageIcon = Blank(name); b.dimonds = dimonds; b.money = money; b.iapName = iap;
+        // The pack flies as count coins or gems carrying a whole share each: 10 divides every pack here.
+        b.count = 10;
         return b;
     }
 

@@ -225,6 +225,8 @@ public static class ShopScene
         var go = B.Obj("IAPController");
         var iap = go.AddComponent<IAPController>();
         iap.iaps = new List<IAP>();
+        // Initialized by BonusesScript.Init once the bonuses have added their products (Init runs only once).
+        iap.initializeAutomatic = false;
         var prefab = B.Obj("IAP").AddComponent<IAP>();
         prefab.onPurchased = new UnityEvent();
         iap.iapPrefab = Prefab(prefab.gameObject);

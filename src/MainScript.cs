@@ -115,15 +115,15 @@ public class MainScript : MonoBehaviour
             }
             workshops[i].ResetUpgradeButton();
         }
-        // Init runs once every floor is loaded, because a bought floor pays its first balloon and
-        // that refreshes every floor's buttons.
+        // Init runs once every floor, the character and the loudspeaker are loaded, because a bought
+        // floor pays its first balloon at their prices and that refreshes every floor's buttons.
+        charackter.Load("Charackter");
+        shopScript.Load(preStr, wastedTime);
         for (int i = 0; i < workshops.Count; i++)
         {
             workshops[i].Init();
         }
 
-        charackter.Load("Charackter");
-        shopScript.Load(preStr, wastedTime);
         bonusPanel.main = this;
         bonusPanel.Init(false);
         CreateCustomers();

@@ -92,7 +92,7 @@ public class Param
     }
     public void Load(string str)
     {
-        level = PlayerPrefs.GetInt(str + "Level");
+        level = PlayerPrefs.GetInt(str + "Level", 1);
         upgrader = PlayerPrefs.GetInt(str + "Upgrader");
         upgradeCount = PlayerPrefs.GetInt(str + "upgradeCount");
     }

@@ -168,7 +168,7 @@ public class YouCharackterScript : MonoBehaviour
             was = true;
         }
 
-        openButton.GetComponentInChildren<NotificationPoint>().SetMode(was);
+        openButton.GetComponentInChildren<NotificationPoint>(true).SetMode(was);
 
         return was;
     }

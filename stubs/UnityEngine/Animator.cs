@@ -89,7 +89,8 @@ namespace UnityEngine
         internal override void OnDisableInternal() { Restart(); base.OnDisableInternal(); }
 
         void Enter(RuntimeAnimatorController.State s, float time) { state = s; stateTime = time; fresh = true; }
-        RuntimeAnimatorController.State Current { get { if (state == null && controller != null) Restart(); return state; } }
+        // First use (e.g. of a fresh clone): enter the default state, keeping parameters already set (OnEnable's triggers).
+        RuntimeAnimatorController.State Current { get { if (state == null && controller != null && controller.states.Count > 0) Enter(controller.states[0], 0); return state; } }
 
         public static int StringToHash(string name)
         {

@@ -1,7 +1,8 @@
 // Stand-in for Unity's Canvas, CanvasScaler, GraphicRaycaster and ScrollRect. Nothing is drawn or
 // raycast; a root Canvas runs the layout of its hierarchy once a frame, in its LateUpdate, and
 // Canvas.ForceUpdateCanvases runs every active layout at once.
-// ScrollRect has no dragging: it keeps velocity and moves its content for the normalized positions.
+// ScrollRect has no dragging: it keeps velocity, moves its content for the normalized positions and, each
+// LateUpdate, brings content that was moved past the view's edges back (Elastic by default, as in Unity).
 using UnityEngine.EventSystems;
 
 namespace UnityEngine
@@ -38,8 +39,44 @@ namespace UnityEngine.UI
         public RectTransform viewport;
         public bool horizontal = true, vertical = true;
         public Vector2 velocity;
+        public enum MovementType { Unrestricted, Elastic, Clamped }
+        public MovementType movementType = MovementType.Elastic;
+        public float elasticity = 0.1f;
 
         public void StopMovement() { velocity = Vector2.zero; }
+
+        // As Unity's ScrollRect does each LateUpdate (nothing drags here): content moved out of the view's
+        // bounds goes back, at once when Clamped, with a spring of elasticity seconds when Elastic.
+        void LateUpdate()
+        {
+            float dt = Time.unscaledDeltaTime;
+            if (content == null || content == (viewport != null ? viewport : transform) || movementType == MovementType.Unrestricted || dt <= 0) return;
+            for (int axis = 0; axis < 2; axis++)
+            {
+                if (axis == 0 ? !horizontal : !vertical) continue;
+                float cMin, cSize, vMin, vSize;
+                Extents(axis, out cMin, out cSize, out vMin, out vSize);
+                if (cSize < vSize) { cMin -= (vSize - cSize) * content.pivot[axis]; cSize = vSize; }   // a small content keeps its pivot's place
+                float toMin = vMin - cMin, toMax = vMin + vSize - (cMin + cSize), offset = 0;
+                if (axis == 0) offset = toMin < -0.001f ? toMin : toMax > 0.001f ? toMax : 0;
+                else offset = toMax > 0.001f ? toMax : toMin < -0.001f ? toMin : 0;
+                if (offset == 0) continue;
+                Vector2 p = content.anchoredPosition;
+                if (movementType == MovementType.Clamped) { p[axis] += offset; velocity[axis] = 0; }
+                else
+                {
+                    // Mathf.SmoothDamp towards the bounds, as Unity's elastic return.
+                    float speed = velocity[axis], omega = 2f / Mathf.Max(0.0001f, elasticity), x = omega * dt;
+                    float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x), temp = (speed - omega * offset) * dt;
+                    speed = (speed - omega * temp) * exp;
+                    float moved = offset + (-offset + temp) * exp;
+                    if (offset > 0 == moved > offset) { moved = offset; speed = 0; }
+                    p[axis] += moved;
+                    velocity[axis] = Mathf.Abs(speed) < 1 ? 0 : speed;
+                }
+                content.anchoredPosition = p;
+            }
+        }
 
         public float horizontalNormalizedPosition { get { return GetNormalized(0); } set { SetNormalized(value, 0); } }
         public float verticalNormalizedPosition { get { return GetNormalized(1); } set { SetNormalized(value, 1); } }

@@ -1,0 +1,70 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class AdsTests {
+
+    const string Rupor = "Main Camera/Canvas/RuporPanel";
+
+    static readonly List<string> log = new List<string>();
+
+    static AdsTests() {
+        Application.logMessageReceived += (text, stack, type) => log.Add(text);
+    }
+
+    /// <summary>Every Debug line from now on (the service stand-ins report what they received there).</summary>
+    public static List<string> Log() {
+        log.Clear();
+        return log;
+    }
+
+    [Fact]
+    public void TheOwnPromoCoversTheGameUntilTappedThenOpensTheGamesPage() {
+        Play.Shop();
+        // As AdsSettings' UnityAdsProviderCHANCE=0 would: the interstitial can only be the own promo.
+        Play.Find("UnityAdsProvider").GetComponent<UnityAdsProvider>().chance = 0;
+        bool? finished = null;
+        AdsController.Instance().ShowAd(AdsProvider.AdType.interstitial, b => finished = b);
+        Play.Wait(0.1f);
+        Assert.False(Play.Find("Main Camera").activeSelf);
+        Assert.True(Play.Find("OwnAdsProvider/AdCanvas/Vertical").activeInHierarchy);
+        Assert.Null(finished);
+
+        TextWriter console = Console.Out;
+        var output = new StringWriter();
+        Console.SetOut(output);
+        try {
+            Play.Click("OwnAdsProvider/AdCanvas/Vertical");
+            Play.Wait(0.2f);
+        } finally {
+            Console.SetOut(console);
+        }
+        Assert.True(finished);
+        Assert.True(Play.Find("Main Camera").activeSelf);
+        Assert.False(Play.Find("OwnAdsProvider/AdCanvas").activeSelf);
+        Assert.Contains("OpenURL https://example.com/game", output.ToString());
+        Assert.Empty(Play.exceptions);
+    }
+
+    [Fact]
+    public void TheLoudspeakerDoublesIncomeForFourHoursPerAd() {
+        MainScript main = FloorTests.ShopWithFirstFloor(0);
+        double balloon = main.workshops[0].baloonCost;
+        var log = Log();
+        Play.Click("Shop/Canvas/OpenShopButton");
+        Play.Click(Rupor + "/activate");
+        Play.Wait(1);
+        Assert.Contains("[Ads stand-in] ad rewardedVideo shown to the end", log);
+        Assert.StartsWith("3:59:5", Play.TextAt(Rupor + "/TimerText"));
+        Assert.Equal(2 * balloon, main.workshops[0].baloonCost);
+
+        Play.Click(Rupor + "/continue");
+        Play.Wait(1);
+        Assert.StartsWith("7:59:5", Play.TextAt(Rupor + "/TimerText"));
+        Play.Click(Rupor + "/Close");
+        Assert.False(Play.Find(Rupor).activeSelf);
+        Assert.Empty(Play.exceptions);
+    }
+}

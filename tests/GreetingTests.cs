@@ -1,0 +1,30 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+public class GreetingTests {
+
+    const string Panel = "Main Camera/Canvas/GreetingPanel(Clone)";
+
+    [Theory]
+    [InlineData("CloseButton", 1, 0)]
+    [InlineData("AdsButton", 2, 0)]
+    [InlineData("DimondsButton", 3, 10)]
+    public void AfterAnHourAwayTheShopsEarningsArePaidOnceByTheChosenWay(string button, int times, int gems) {
+        Play.Shop();
+        PlayerPrefs.SetInt("Shop1Workshop0", 1);
+        PlayerPrefs.SetString("Dimonds", "15");
+        PlayerPrefs.SetString("Shop1LeaveTime", (DateTime.UtcNow - TimeSpan.FromHours(1)).Ticks.ToString());
+        MainScript main = Play.Load("Shop1");
+        double earned = main.GetMoneyInTime(3600), money = main.Money();
+        Assert.Equal(MathHelper.DoubleToBeautyText(earned), Play.TextAt(Panel + "/MoneyText"));
+        Assert.Equal("01:00:00", Play.TextAt(Panel + "/WastedTimeText"));
+
+        Play.Click(Panel + "/" + button);
+        Play.Wait(2);
+        Assert.Null(Program.Find(Panel));
+        Assert.InRange(main.Money() - money, times * earned, times * earned + 2);
+        Assert.Equal(15 - gems, main.Dimonds());
+        Assert.Empty(Play.exceptions);
+    }
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class MapTests {
+
+    const string Map = "Main Camera/chooseWorldCanvas/Map(Clone)/";
+
+    [Fact]
+    public void TheMapUnlocksTheShopThisOneHasEarnedAndGoesThere() {
+        Saved.Shop("Shop1", ("Shop1AllEarnedMoney", "2e7"));
+        Play.Click("Main Camera/Canvas/TopPanel/MapButton");
+        Assert.False(Play.Find(Map + "Scroll/Shop3/GoToButton").GetComponent<Button>().interactable);
+        Play.Wait(1);
+        Play.Click(Map + "Scroll/Shop2/GoToButton");
+        Play.Wait(1);
+
+        Assert.Equal("Shop2", SceneManager.GetActiveScene().name);
+        Assert.Equal(3 * 100, MainScript.instance.Money());
+        Assert.Equal(1, PlayerPrefs.GetInt("Shop2isOpened"));
+        Assert.Equal("Shop2", PlayerPrefs.GetString("CurrentLevel"));
+        Assert.Empty(Play.exceptions);
+    }
+}
