@@ -245,11 +245,11 @@ public static class ShopScene
     static void BuildAds()
     {
         B.Obj("AdsController").AddComponent<AdsController>();
-        B.Obj("UnityAdsProvider").AddComponent<UnityAdsProvider>();
-
         // The own promo: a full-screen image on its own canvas; tapping it opens the game's page, Close closes it.
+        // While it shows, every other root is switched off: the network provider sits under it to keep running.
         var go = B.Obj("OwnAdsProvider");
         var own = go.AddComponent<OwnAdsProvider>();
+        B.Obj("UnityAdsProvider", go.transform).AddComponent<UnityAdsProvider>();
         var adCanvas = B.Panel("AdCanvas", go.transform);
         adCanvas.sizeDelta = new Vector2(1080, 1920);
         own.adCanvas = adCanvas.gameObject.AddComponent<Canvas>();

@@ -24,7 +24,7 @@ public class AdsTests {
     public void TheOwnPromoCoversTheGameUntilTappedThenOpensTheGamesPage() {
         Play.Shop();
         // As AdsSettings' UnityAdsProviderCHANCE=0 would: the interstitial can only be the own promo.
-        Play.Find("UnityAdsProvider").GetComponent<UnityAdsProvider>().chance = 0;
+        Play.Find("OwnAdsProvider/UnityAdsProvider").GetComponent<UnityAdsProvider>().chance = 0;
         bool? finished = null;
         AdsController.Instance().ShowAd(AdsProvider.AdType.interstitial, b => finished = b);
         Play.Wait(0.1f);
@@ -45,6 +45,13 @@ public class AdsTests {
         Assert.True(Play.Find("Main Camera").activeSelf);
         Assert.False(Play.Find("OwnAdsProvider/AdCanvas").activeSelf);
         Assert.Contains("OpenURL https://example.com/game", output.ToString());
+
+        // The network provider kept running under the promo: a rewarded video still comes back.
+        Play.Find("OwnAdsProvider/UnityAdsProvider").GetComponent<UnityAdsProvider>().chance = 1;
+        bool? rewarded = null;
+        AdsController.Instance().ShowAd(AdsProvider.AdType.unskipablevideo, b => rewarded = b);
+        Play.Wait(0.2f);
+        Assert.True(rewarded);
         Assert.Empty(Play.exceptions);
     }
 
