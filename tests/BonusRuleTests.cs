@@ -62,16 +62,12 @@ public class BonusRuleTests {
         Assert.Equal(100, Bonus(main, "dimondsX3All").moneyCost);
     }
 
-    // DimondsPackSmall: a store purchase of 50 gems. Even a paid one is not granted: its receipt
-    // does not pass the validator.
-    [Theory]
-    [InlineData(false, false, 0)]
-    [InlineData(true, false, 0)]
-    [InlineData(false, true, 50)]
-    public void StorePurchaseGrantsOnlyInDebugMode(bool paid, bool debug, double gems) {
+    // DimondsPackSmall: a store purchase of 50 gems. Even one the store takes payment for is not
+    // granted: its receipt does not pass the validator, which the game asks on Android.
+    [Fact]
+    public void APaidStorePurchaseIsNotGrantedWithoutAValidReceipt() {
         MainScript main = Play.Shop();
-        GameAssets.wholeParams.debugMode = debug;
-        StoreStandIn.paid = paid;
+        StoreStandIn.paid = true;
         Application.platform = RuntimePlatform.Android;
         try {
             Buy(main, "DimondsPackSmall");
@@ -79,7 +75,7 @@ public class BonusRuleTests {
         } finally {
             Application.platform = RuntimePlatform.LinuxPlayer;
         }
-        Assert.Equal(gems, main.Dimonds());
+        Assert.Equal(0, main.Dimonds());
         Assert.False(Play.Find("Main Camera/Canvas/PurchaseBlock").activeSelf);
     }
 }

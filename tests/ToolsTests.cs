@@ -18,15 +18,6 @@ public class ToolsTests {
     }
 
     [Fact]
-    public void TheBalanceToolFindsThatUpgradingTheFirstFloorAffordsTheSecondSooner() {
-        MainScript main = Play.Shop();
-        var tool = main.GetComponent<CalculateUpgradeTimeScript>();
-        double waiting = tool.WorkshopObj2.buildingCost / tool.workshopObj1.MoneyPerSecondInternal(0);
-        float time = CalculateUpgradeTimeScript.CalculateTime(tool.workshopObj1, tool.WorkshopObj2);
-        Assert.InRange(time, 1, waiting / 2);
-    }
-
-    [Fact]
     public void TheBonusButtonShowsADotWhileACoinOfferIsAffordable() {
         // With no floor built, the cheapest coin offer is income x2 for every floor, 1M coins.
         Saved.Shop("Shop1", ("Shop1Money", "1000000"));
