@@ -23,11 +23,10 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() => new Scene { name = activeScene };
 
-        /// <summary>Outside a frame the scene loads at once; inside one, at the end of that frame.</summary>
+        /// <summary>As in Unity, the scene loads at the end of the frame (the next one, when called between frames).</summary>
         public static void LoadScene(string sceneName)
         {
-            if (EngineLoop.inFrame) EngineLoop.pendingScene = sceneName;
-            else LoadNow(sceneName);
+            EngineLoop.pendingScene = sceneName;
         }
 
         public static AsyncOperation LoadSceneAsync(string sceneName)
