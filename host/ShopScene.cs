@@ -846,6 +846,7 @@ public static class ShopScene
         grade = Txt("GradeText", b.transform, -200, 0);
         var money = Txt("moneyText", b.transform, 100, 0);
         var fitter = money.gameObject.AddComponent<ContentSizeFitter>();
+        fitter.horizontalFit = ContentSizeFitter.FitMode.PreferredSize;
         money.gameObject.AddComponent<ContentSizeFitterControl>().fitter = fitter;
         return b;
     }

@@ -12,7 +12,7 @@ namespace UnityEngine
 {
     public static class EngineLoop
     {
-        internal class Invocation { public MonoBehaviour target; public string method; public float time, repeat; }
+        internal class Invocation { public MonoBehaviour target; public string method; public float time; }
 
         internal static List<GameObject> objects = new List<GameObject>();
         internal static List<Behaviour> behaviours = new List<Behaviour>();
@@ -60,7 +60,7 @@ namespace UnityEngine
                 {
                     if (inv.time > Time.time || !invokes.Contains(inv)) continue;
                     if (!inv.target) { invokes.Remove(inv); continue; }
-                    if (inv.repeat > 0) inv.time += inv.repeat; else invokes.Remove(inv);
+                    invokes.Remove(inv);
                     if (!CallByName(inv.target, inv.method, null))
                         Debug.LogError("Trying to Invoke method: " + inv.target.GetType().Name + "." + inv.method + " couldn't be called.");
                 }

@@ -1,5 +1,5 @@
 // Stands in for UnityEngine.GameObject, Component and Behaviour: activation with Awake/OnEnable/
-// OnDisable, tags and layers, finding objects, adding and looking up components, SendMessage.
+// OnDisable, tags and layers, finding objects, adding and looking up components.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,7 +7,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public sealed class GameObject : Object
     {
@@ -89,15 +88,6 @@ namespace UnityEngine
             foreach (var child in go.transform.children) Collect(child.gameObject, includeInactive, result);
         }
 
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool received = false;
-            foreach (var mb in components.OfType<MonoBehaviour>().ToArray())
-                received |= EngineLoop.CallByName(mb, methodName, value);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
         // ---- Finding ----
         public static GameObject Find(string name)
         {
@@ -128,8 +118,6 @@ namespace UnityEngine
         public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-            => go.SendMessage(methodName, value, options);
 
         internal virtual void OnRemoved() { }
     }

@@ -1,5 +1,5 @@
 // Stands in for Unity's maths types: Vector2, Vector3, Quaternion, Color, Rect, Bounds, Mathf,
-// Random and AnimationCurve (linear between keys).
+// Random and AnimationCurve (a field's type only).
 using System;
 using System.Globalization;
 
@@ -232,30 +232,7 @@ namespace UnityEngine
         public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
     }
 
+    /// <summary>Only a field's type in the game.</summary>
     [Serializable]
-    public struct Keyframe
-    {
-        public float time, value;
-        public Keyframe(float time, float value) { this.time = time; this.value = value; }
-    }
-
-    [Serializable]
-    public class AnimationCurve
-    {
-        public Keyframe[] keys;
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
-
-        public float Evaluate(float time)
-        {
-            if (keys.Length == 0) return 0;
-            if (time <= keys[0].time) return keys[0].value;
-            for (int i = 1; i < keys.Length; i++)
-                if (time <= keys[i].time)
-                {
-                    Keyframe a = keys[i - 1], b = keys[i];
-                    return b.time == a.time ? b.value : a.value + (b.value - a.value) * (time - a.time) / (b.time - a.time);
-                }
-            return keys[keys.Length - 1].value;
-        }
-    }
+    public class AnimationCurve { }
 }

@@ -14,13 +14,10 @@ namespace UnityEngine
         public static void print(object message) => Debug.Log(message);
 
         // ---- Invoke ----
-        public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, 0);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) =>
-            EngineLoop.invokes.Add(new EngineLoop.Invocation { target = this, method = methodName, time = Time.time + time, repeat = repeatRate });
+        public void Invoke(string methodName, float time) =>
+            EngineLoop.invokes.Add(new EngineLoop.Invocation { target = this, method = methodName, time = Time.time + time });
         public void CancelInvoke() => EngineLoop.invokes.RemoveAll(i => i.target == (object)this);
         public void CancelInvoke(string methodName) => EngineLoop.invokes.RemoveAll(i => i.target == (object)this && i.method == methodName);
-        public bool IsInvoking() => EngineLoop.invokes.Exists(i => i.target == (object)this);
-        public bool IsInvoking(string methodName) => EngineLoop.invokes.Exists(i => i.target == (object)this && i.method == methodName);
 
         // ---- Coroutines ----
         public Coroutine StartCoroutine(IEnumerator routine) => Begin(routine, null);
@@ -45,7 +42,6 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
         public void StopCoroutine(IEnumerator routine) => EngineLoop.coroutines.FindAll(c => c.owner == this && c.routine == routine).ForEach(c => c.Stop());
         public void StopCoroutine(string methodName) => EngineLoop.StopCoroutines(this, methodName);
-        public void StopAllCoroutines() => EngineLoop.StopCoroutines(this, null);
     }
 
     public class YieldInstruction { }

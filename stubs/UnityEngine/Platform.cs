@@ -52,7 +52,6 @@ namespace UnityEngine
 
         public static Touch[] touches => (Touch[])frameTouches.Clone();
         public static int touchCount => frameTouches.Length;
-        public static Touch GetTouch(int index) => frameTouches[index];
         public static Vector3 mousePosition { get; private set; }
 
         public static bool GetMouseButtonDown(int button) => button == 0 && mouseDown;

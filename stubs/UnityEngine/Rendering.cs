@@ -98,8 +98,6 @@ namespace UnityEngine
     public sealed class Texture2D : Texture
     {
         Color[] pixels;
-        /// <summary>The bytes given to LoadImage, kept as they are.</summary>
-        public byte[] imageData { get; private set; }
 
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
         public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
@@ -107,13 +105,11 @@ namespace UnityEngine
         Color[] Pixels => pixels ??= Enumerable.Repeat(Color.white, width * height).ToArray();
         public Color GetPixel(int x, int y) => width == 0 || height == 0 ? default
             : Pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
-        public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) Pixels[y * width + x] = c; }
         public void Apply() { }
 
-        /// <summary>Keeps the bytes and nothing is decoded; a PNG's header gives the size.</summary>
+        /// <summary>Nothing is decoded; a PNG's header gives the size.</summary>
         public bool LoadImage(byte[] data)
         {
-            imageData = data;
             pixels = null;
             if (data != null && data.Length >= 24 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
             {

@@ -78,7 +78,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public float horizontalNormalizedPosition { get { return GetNormalized(0); } set { SetNormalized(value, 0); } }
         public float verticalNormalizedPosition { get { return GetNormalized(1); } set { SetNormalized(value, 1); } }
 
         // The content's and the view's extent along an axis, in the view's space (content is a child of the view).

@@ -96,49 +96,15 @@ namespace UnityEngine.UI
         public virtual bool IsInteractable() { return m_Interactable; }
     }
 
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable
     {
         public class ButtonClickedEvent : UnityEvent { }
         [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
         public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
-
-        /// <summary>A click: as in Unity, it does nothing unless the button is active, enabled and interactable.</summary>
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (IsActive() && IsInteractable()) m_OnClick.Invoke();
-        }
     }
 
-    public class Dropdown : Selectable
-    {
-        public class OptionData
-        {
-            public string text;
-            public Sprite image;
-            public OptionData() { }
-            public OptionData(string text) { this.text = text; }
-        }
-        public class DropdownEvent : UnityEvent<int> { }
-
-        public List<OptionData> options = new List<OptionData>();
-        public DropdownEvent onValueChanged = new DropdownEvent();
-        int m_Value;
-
-        public int value
-        {
-            get { return m_Value; }
-            set
-            {
-                int v = Mathf.Clamp(value, 0, Mathf.Max(0, options.Count - 1));
-                if (v == m_Value) return;
-                m_Value = v;
-                onValueChanged.Invoke(v);
-            }
-        }
-
-        public void AddOptions(List<string> texts) { foreach (var t in texts) options.Add(new OptionData(t)); }
-        public void ClearOptions() { options.Clear(); m_Value = 0; }
-    }
+    /// <summary>Only a field's type in the game.</summary>
+    public class Dropdown : Selectable { }
 }
 
 namespace TMPro

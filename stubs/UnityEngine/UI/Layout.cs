@@ -365,14 +365,6 @@ namespace UnityEngine.UI
         public override void SetLayoutVertical() { SetChildrenAlongAxis(1, false); }
     }
 
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
-        public override void CalculateLayoutInputHorizontal() { base.CalculateLayoutInputHorizontal(); CalcAlongAxis(0, true); }
-        public override void CalculateLayoutInputVertical() { CalcAlongAxis(1, true); }
-        public override void SetLayoutHorizontal() { SetChildrenAlongAxis(0, true); }
-        public override void SetLayoutVertical() { SetChildrenAlongAxis(1, true); }
-    }
-
     public class ContentSizeFitter : EventSystems.UIBehaviour, ILayoutController
     {
         public enum FitMode { Unconstrained, MinSize, PreferredSize }
