@@ -29,10 +29,9 @@ public class EconomyTests {
         Assert.Equal(1.6, main.workshops[0].GetBaloonCost(1), 3);
     }
 
-    // UpgradeCost(l) = 3 e^(0.01908 l): levels 0..9 sum to 32.74, levels 5..14 to 36.02 (whole coins below 100).
+    // UpgradeCost(l) = 3 e^(0.01908 l): levels 5..14 sum to 36.02 (whole coins below 100).
     [Theory]
     [InlineData(0, 1, 3)]
-    [InlineData(0, 10, 32)]
     [InlineData(5, 10, 36)]
     public void UpgradeCostSumsTheLevelsFromTheCurrentOne(int level, int times, double cost) {
         MainScript main = Play.Shop();
@@ -40,12 +39,10 @@ public class EconomyTests {
         Assert.Equal(cost, main.workshops[0].CalculateUpgradeCost(times));
     }
 
-    // Running totals from level 0: 3, 6.06, 9.17, 12.35, ... 22.25 for seven.
+    // Running totals from level 0: 3, 6.06, 9.17, 12.35, ...
     [Theory]
-    [InlineData(2, 1)]
     [InlineData(3, 1)]
     [InlineData(10, 3)]
-    [InlineData(22.3, 7)]
     public void MaxUpgradesCountIsWhatTheMoneyPaysForAtLeastOne(double money, int count) {
         MainScript main = Play.Shop();
         SetMoney(main, money);

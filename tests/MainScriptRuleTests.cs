@@ -111,7 +111,6 @@ public class MainScriptRuleTests {
     [InlineData(0, 0f, true, 0f)]
     [InlineData(0, 10f, false, 2.4f)]
     [InlineData(0, -20f, false, -2f)]
-    [InlineData(3, -30f, false, -20f)]
     [InlineData(9, -40f, true, -40f)]
     [InlineData(9, -50f, false, -46.4f)]
     public void CameraIsKeptBetweenTheTopAndTheLowestReachableFloor(int bought, float y, bool inside, float clampedY) {

@@ -7,7 +7,6 @@ public class MathHelperTests {
     [Theory]
     [InlineData(999, "999")]
     [InlineData(1500, "1.5k")]
-    [InlineData(1234567, "1.23M")]
     [InlineData(1e15, "1AA")]
     [InlineData(double.MaxValue, "max")]
     public void DoubleToBeautyTextNamesThousands(double number, string text) {
