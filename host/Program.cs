@@ -1,7 +1,7 @@
 /*
  * The start: plays Unity's part for the game. It registers the scene builders and the assets,
  * loads the logo scene, runs frames and turns typed lines (stdin) into input:
- *   wait SECONDS | click PATH | tap PATH | drag PIXELS | show | quit
+ *   wait SECONDS | click PATH | tap PATH | drag PIXELS | pause | resume | show | quit
  * (PATH#N picks the Nth object at a path that several objects share).
  * PlayerPrefs live in the folder HOST_SAVE names, or ./save (delete it to start over).
  */
@@ -46,7 +46,7 @@ public static class Program
         GameAssets.RegisterAll();
         Scenes.RegisterAll();
         SceneManager.LoadScene(LogoScene.Name);
-        EngineLoop.RunFrame(Frame);
+        Frames(2);   // the first frame loads the scene, the second starts it
 
         string line;
         while ((line = Console.ReadLine()) != null)
@@ -70,6 +70,10 @@ public static class Program
         {
             case "quit": return false;
             case "show": Show(); return true;
+            case "pause":    // the player switches away from the game, and back
+            case "resume":
+                EngineLoop.Pause(cmd == "pause");
+                return true;
             case "wait":
                 if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out n) || n < 0)
                     Console.WriteLine("wait needs seconds, e.g. wait 2.5");
@@ -89,7 +93,7 @@ public static class Program
                 else Click(go, arg);
                 return true;
         }
-        Console.WriteLine("unknown command: " + line + " (wait SECONDS, click PATH, tap PATH, drag PIXELS, show, quit)");
+        Console.WriteLine("unknown command: " + line + " (wait SECONDS, click PATH, tap PATH, drag PIXELS, pause, resume, show, quit)");
         return true;
     }
 
@@ -112,6 +116,12 @@ public static class Program
         else
         {
             Console.WriteLine("clicked " + path);
+            // A finger presses it: it touches the screen at the button and lifts, then the button's onClick runs.
+            var corners = new Vector3[4];
+            ((RectTransform)go.transform).GetWorldCorners(corners);
+            Vector2 p = Canvas.Of(go.transform).WorldToScreen((corners[0] + corners[2]) / 2);
+            Touch(p, Vector2.zero, TouchPhase.Began);
+            Touch(p, Vector2.zero, TouchPhase.Ended);
             // As Unity's event system does, an exception in a handler is logged and play goes on.
             try { b.onClick.Invoke(); }
             catch (Exception e) { Debug.LogException(e); }

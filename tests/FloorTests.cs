@@ -19,6 +19,15 @@ public class FloorTests {
     }
 
     [Fact]
+    public void AFloorIsBuiltRightAfterASwipe() {
+        Play.Shop();
+        Play.Wait(1);
+        Play.Type("drag 400");
+        Play.Type("click " + BuyFloor);
+        Assert.True(Play.Find("Workshops/Workshop1").activeInHierarchy);
+    }
+
+    [Fact]
     public void BuildingTheFirstFloorSpendsTheStartingMoney() {
         MainScript main = Play.Shop();
         Assert.Equal("3", Play.TextAt(BuyFloor + "/Text"));
@@ -82,9 +91,13 @@ public class FloorTests {
     }
 
     [Fact]
-    public void TappingAFloorSpeedsItUp() {
+    public void TappingAFloorSpeedsItUpButNotThroughAnOpenWindow() {
         MainScript main = Play.Shop();
         Play.Click(BuyFloor);
+        Play.Click("Main Camera/Canvas/OptionsButton");
+        Play.Type("tap Workshops/Workshop1");
+        Assert.Empty(Object.FindObjectsOfType<FlyingElement>());
+        Play.Click("Main Camera/Canvas/OptionsPanel/CloseButton");
         Play.Type("tap Workshops/Workshop1");
         Assert.Contains(Object.FindObjectsOfType<FlyingElement>(), f => f.justText.text == "x2");
         for (int i = 0; i < 30; i++) {

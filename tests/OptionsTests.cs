@@ -42,13 +42,13 @@ public class OptionsTests {
     [Fact]
     public void LeavingSchedulesAReminderForWhenTheClosedShopStopsEarningAndComingBackCancelsIt() {
         Play.Shop();
-        EngineLoop.Pause(true);
+        Play.Type("pause");
         NotificationParams reminder = Assert.Single(NotificationManager.Scheduled);
         Assert.Equal(TimeSpan.FromHours(2), reminder.Delay);
         Assert.Equal(Localizer.instance.GetText("notificationTitle"), reminder.Title);
         Assert.NotEqual("notificationTitle", reminder.Title);
 
-        EngineLoop.Pause(false);
+        Play.Type("resume");
         Assert.Empty(NotificationManager.Scheduled);
     }
 

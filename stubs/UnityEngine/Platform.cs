@@ -2,6 +2,7 @@
 // Application, Debug (to the console) and SystemLanguage/RuntimePlatform.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 
@@ -89,7 +90,9 @@ namespace UnityEngine
     public static class Application
     {
         static string dataPath = Path.Combine(AppContext.BaseDirectory, "PersistentData");
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+        /// <summary>This machine's language (the UI culture, as LANG sets it), English where it is none of these.</summary>
+        public static SystemLanguage systemLanguage { get; set; } =
+            Enum.TryParse(CultureInfo.CurrentUICulture.EnglishName.Split(' ')[0], out SystemLanguage l) ? l : SystemLanguage.English;
         /// <summary>Settable by the host and tests; PlayerPrefs are read again from the new folder.</summary>
         public static string persistentDataPath
         {

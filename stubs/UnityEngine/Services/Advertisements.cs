@@ -1,6 +1,7 @@
 // Stand-in for the Unity Ads package (UnityEngine.Advertisements), as UnityAdsProvider uses it: it
 // initializes at once, every placement is ready once initialized, and banners load at once and show or
-// hide (Banner.isLoaded / Banner.isShowing keep the state). No ad is fetched or displayed.
+// hide (Banner.isLoaded / Banner.isShowing keep the state); a banner shown before it was loaded loads and
+// shows. No ad is fetched or displayed.
 namespace UnityEngine.Advertisements
 {
     public enum ShowResult { Failed, Skipped, Finished }
@@ -38,8 +39,7 @@ namespace UnityEngine.Advertisements
 
             public static void Show(string placementId)
             {
-                if (!isLoaded) return;
-                isShowing = true;
+                isLoaded = isShowing = true;
                 Debug.Log("[Ads stand-in] banner " + placementId + " shown");
             }
 

@@ -1,6 +1,7 @@
-// Stand-in for Unity's Canvas, CanvasScaler, GraphicRaycaster and ScrollRect. Nothing is drawn or
-// raycast; a root Canvas runs the layout of its hierarchy once a frame, in its LateUpdate, and
-// Canvas.ForceUpdateCanvases runs every active layout at once.
+// Stand-in for Unity's Canvas, CanvasScaler, GraphicRaycaster and ScrollRect. Nothing is drawn; a root
+// Canvas runs the layout of its hierarchy once a frame, in its LateUpdate, and Canvas.ForceUpdateCanvases
+// runs every active layout at once. A root canvas with no camera is a Screen Space - Overlay one (its world
+// is in screen pixels); any other is seen through the root's camera, or else the main camera.
 // ScrollRect has no dragging: it keeps velocity, moves its content for the normalized positions and, each
 // LateUpdate, brings content that was moved past the view's edges back (Elastic by default, as in Unity).
 using UnityEngine.EventSystems;
@@ -13,6 +14,23 @@ namespace UnityEngine
         public int sortingOrder;
 
         public static void ForceUpdateCanvases() { UI.LayoutUtility.Rebuild(null); }
+
+        /// <summary>Stand-in only (the host's clicks, the pointer test): the nearest canvas at or above t.</summary>
+        public static Canvas Of(Transform t)
+        {
+            for (; t != null; t = t.parent)
+                if (t.GetComponent<Canvas>() != null) return t.GetComponent<Canvas>();
+            return null;
+        }
+
+        /// <summary>Stand-in only: where a world point of this canvas shows on the screen.</summary>
+        public Vector2 WorldToScreen(Vector3 world)
+        {
+            Canvas root = this;
+            for (var c = Of(transform.parent); c != null; c = Of(c.transform.parent)) root = c;
+            if (root.worldCamera == null && root.transform.parent == null) return world;
+            return (root.worldCamera != null ? root.worldCamera : Camera.main).WorldToScreenPoint(world);
+        }
 
         void LateUpdate()
         {
