@@ -336,9 +336,10 @@ public static class ShopScene
     static List<WorkshopScript> BuildFloors(out GameObject buyButtonPrefab)
     {
         var wc = new RuntimeAnimatorController { name = "Workshop" };
-        wc.AddState("Prepare", length: 1f, next: "Blowing", events: new[] { Ev(0f, "ChangeAsianFrame", 0), Ev(1f, "StartBlowing") });
+        // Prepare and Finish take (0.1 + 0.1) / moveSpeed 0.4 = 0.5 s, under the shortest cycle (1 s): blowing fills the rest.
+        wc.AddState("Prepare", length: 0.1f, next: "Blowing", events: new[] { Ev(0f, "ChangeAsianFrame", 0), Ev(0.1f, "StartBlowing") });
         wc.AddState("Blowing", length: 1f, loop: true, events: new[] { Ev(0f, "ChangeAsianFrame", 1) });
-        wc.AddState("Finish", length: 1f, next: "Prepare", events: new[] { Ev(0f, "ChangeAsianFrame", 2), Ev(1f, "UpgradeMoney") });
+        wc.AddState("Finish", length: 0.1f, next: "Prepare", events: new[] { Ev(0f, "ChangeAsianFrame", 2), Ev(0.1f, "UpgradeMoney") });
         wc.AddTransition("Blowing", "stopBlowing", "Finish");
 
         var effect = Prefab(B.Obj("BuildEffect"));

@@ -50,14 +50,14 @@ public class EconomyTests {
     }
 
     [Fact]
-    public void CycleTimeHalvesEveryFiftyLevelsDownToOneSecondAndSpeedIsCapped() {
+    public void CycleTimeHalvesEveryFiftyLevelsDownToOneSecond() {
         MainScript main = Play.Shop();
-        WorkshopScript last = main.workshops[8];   // miningTime0 10 s; Prepare+Finish take 2 s at moveSpeed 0.4
+        WorkshopScript last = main.workshops[8];   // miningTime0 10 s; Prepare+Finish take 0.5 s at moveSpeed 0.4
         Assert.Equal(10, last.AllProcessTime(0), 3);
         Assert.Equal(5, last.AllProcessTime(50), 3);
         Assert.Equal(1, last.AllProcessTime(1000));
-        Assert.Equal(0.2f, last.GetMiningSpeed(0), 3);
-        Assert.Equal(5, main.workshops[0].miningSpeed);   // maxMiningSpeed
+        Assert.Equal(1 / 9.5f, last.GetMiningSpeed(0), 3);
+        Assert.Equal(2, last.GetMiningSpeed(1000), 3);   // under maxMiningSpeed 5: every level's cycle shows
     }
 
     // Floor 2 at level 0 sells at 4.8; x2 income bonus, loudspeaker x2 and a price stat at level 2 make 38.4.

@@ -34,7 +34,7 @@ public class FloorTests {
         MainScript main = Play.Shop();
         Play.Click(BuyFloor);
         Play.Wait(30);
-        Assert.InRange(main.Money(), 5, 6);
+        Assert.InRange(main.Money(), 14, 15);   // a 2 s cycle at level 1
         Assert.Equal(main.Money().ToString(), Play.TextAt(MoneyText));
         Assert.Empty(Play.exceptions);
     }
@@ -78,6 +78,9 @@ public class FloorTests {
         Assert.True(floor.GetLevel() > 20);
         Assert.True(main.Money() < floor.UpgradeCost(floor.GetLevel()));
         Assert.False(Play.Find(Upgrade).GetComponent<UnityEngine.UI.Button>().interactable);
+        money = main.Money();
+        Play.Wait(10);
+        Assert.True(main.Money() - money >= 9 * floor.baloonCost, "the cycle is down to 1 s past level 50");
         Assert.Empty(Play.exceptions);
     }
 
@@ -91,8 +94,8 @@ public class FloorTests {
             Play.Wait(0.5f);
             Play.Type("tap Workshops/Workshop1");
         }
-        // Untouched, the floor earns 3 coins in these 15 s.
-        Assert.True(main.Money() >= 6, "earned " + main.Money());
+        // Untouched, the floor earns 7 coins in these 15 s.
+        Assert.True(main.Money() >= 14, "earned " + main.Money());
         Assert.Empty(Play.exceptions);
     }
 }

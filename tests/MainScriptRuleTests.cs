@@ -76,9 +76,9 @@ public class MainScriptRuleTests {
         MainScript main = Play.Shop();
         Assert.Equal(0, main.GetMoneyInTime(3600));
         main.workshops[0].Buy(true);
-        // Floor 1 at level 0: 1 coin every (1 + 1) / 0.4 + 1 / 5 = 5.2 s.
-        Assert.Equal(0, main.GetMoneyInTime(5.1));
-        Assert.Equal(3, main.GetMoneyInTime(16));
+        // Floor 1 at level 0: 1 coin every (0.1 + 0.1) / 0.4 + 1.5 = 2 s.
+        Assert.Equal(0, main.GetMoneyInTime(1.9));
+        Assert.Equal(3, main.GetMoneyInTime(7));
     }
 
     [Fact]
