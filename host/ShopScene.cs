@@ -290,7 +290,8 @@ public static class ShopScene
         c.AddState("Idle", length: 1f, loop: true);
         c.AddState("Hello", length: 1f, next: "Idle");
         c.AddState("Work", length: 1f, loop: true);
-        c.AddState("Fly", length: 2f, next: "Hidden", events: new[] { Ev(2f, "ResetAllProgress") });   // sold: flies away, a new one comes
+        // Sold: flies away and a new one arrives as on a first visit (not through Hidden, where NoFly may still be set).
+        c.AddState("Fly", length: 2f, next: "Arrive", events: new[] { Ev(2f, "ResetAllProgress") });
         c.AddTransition("Hidden", "NoFly", "Idle");
         c.AddTransition("Hidden", "Appear", "Arrive");
         c.AddTransition("Idle", "Hello", "Hello");

@@ -5,19 +5,20 @@ public class SellingTests {
 
     const string Panel = "Main Camera/Canvas/SellingPanel/";
 
-    // 1e8 coins earned give 1e8 / 10000 = 10000 experience, rounded down in steps of 15: 9990.
+    // 1e8 coins earned and the first balloon each floor pays as the shop loads (1.61M) give 10161 experience,
+    // rounded down in steps of 15: 10155.
     [Theory]
-    [InlineData("plain", 9990, 50)]
-    [InlineData("ad", 9990 * 1.2, 50)]
-    [InlineData("gems", 9990 * 2, 40)]
+    [InlineData("plain", 10155, 50)]
+    [InlineData("ad", 10155 * 1.2, 50)]
+    [InlineData("gems", 10155 * 2, 40)]
     public void SellingTheBuiltShopGivesExperienceAndStartsItOver(string way, double exp, double gems) {
         MainScript main = Saved.Shop("Shop1", ("Shop1Money", "1e10"), ("Shop1AllEarnedMoney", "1e8"), ("Dimonds", "50"));
         for (int i = 0; i < GameAssets.Floors; i++) {
             Play.Click("BuyButton(Clone)");
         }
-        Play.Wait(5);
+        main = Saved.Relaunch("Shop1");   // the shop loads with its floors built: it never flew in
         Play.Click("BuisnessMan/Canvas/SellButton");
-        Assert.Equal("9.99k", Play.TextAt(Panel + "ExpText"));
+        Assert.Equal("10.15k", Play.TextAt(Panel + "ExpText"));
         if (way == "plain") {
             Play.Click(Panel + "SellButton");
         } else if (way == "gems") {
@@ -28,7 +29,9 @@ public class SellingTests {
         }
         Play.Wait(0.5f);
         Assert.True(Play.Find("Shop").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Fly"));
-        Play.Wait(3);
+        Play.Wait(4);
+        Assert.True(Play.Find("Shop/Papers").GetComponent<ParticleSystem>().isPlaying, "a new shop arrives");
+        Assert.True(MainScript.buisnessManScript.enabled);
 
         Assert.Equal(exp, MainScript.charackter.exp);
         Assert.Equal(gems, main.Dimonds());
