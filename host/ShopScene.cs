@@ -32,6 +32,9 @@ public static class ShopScene
         cam.orthographic = true;
         cam.orthographicSize = 9.6f;
         camGo.AddComponent<AudioListener>();
+        var view = camGo.AddComponent<BoxCollider2D>();   // the view, a trigger: art with MyOcclusionScript shows while it overlaps it
+        view.size = new Vector2(10.8f, 19.2f);
+        view.isTrigger = true;
         main = camGo.AddComponent<MainScript>();
         var camMove = camGo.AddComponent<CameraMove>();
         var you = camGo.AddComponent<YouCharackterScript>();
@@ -325,7 +328,8 @@ public static class ShopScene
         var jet = B.Sprite("Jet", go.transform, new Vector3(0, -1.5f, 0)).gameObject;
         jet.AddComponent<ParticleSystem>();
         jet.AddComponent<EmitParticlesBySpeed>();
-        var trail = B.Obj("Trail", go.transform);
+        var trail = B.Obj("Trail");   // stays where he lands (gPoint): the trail fades as he comes down to it
+        trail.transform.position = new Vector3(3.5f, 5.5f, 0);
         var ct = trail.AddComponent<ClearTrailRenderer>();
         ct.trail = trail.AddComponent<LineRenderer>();
         ct.point1 = jet.transform;
@@ -383,6 +387,10 @@ public static class ShopScene
             w.animationAnimal = B.Sprite("Balloon", go.transform, new Vector3(1, 0, 0));
             w.speedEffect = B.Obj("SpeedEffect", go.transform).AddComponent<ParticleSystem>();
             B.Obj("Build", go.transform).transform.localPosition = new Vector3(0, 0, -1);
+            var art = B.Obj("Art", go.transform);   // the floor's back wall, shown only while the camera's view overlaps it
+            art.AddComponent<BoxCollider2D>().size = new Vector2(10, 5);
+            art.AddComponent<MyOcclusionScript>();
+            B.Sprite("Wall", art.transform).gameObject.SetActive(false);
 
             var c = WorldCanvas(go.transform);
             var up = B.Panel("UpgradePanel", c);
@@ -518,10 +526,15 @@ public static class ShopScene
         var options = BuildOptions(canvas, bonus);
 
         // The upper panel: every child is a button with an Image (TutorialScript dims and enables them one by one).
+        // A strip over the canvas's top 140 px, its height from its anchors, as AdaptIphoneX needs: saved as the editor's
+        // iPhone X preview left it (top pulled down by monoBrov of the screen), which AdaptIphoneX undoes on other phones.
         var top = B.Panel("TopPanel", canvas);
-        At(top, 0, 880, 1080, 140);
+        top.anchorMin = new Vector2(0, 1 - 140f / 1920);
+        top.anchorMax = Vector2.one;
+        top.sizeDelta = Vector2.zero;
+        top.offsetMax = new Vector2(0, -0.05f * 1920);
         top.gameObject.AddComponent<HorizontalLayoutGroup>();
-        top.gameObject.AddComponent<AdaptIphoneX>();
+        top.gameObject.AddComponent<AdaptIphoneX>().monoBrov = 0.05f;
         bonus.openButton = Btn("BonusButton", top, 0, 0, () => bonus.Open(0), "bonuses");
         bonus.notificationPoint = B.Image("Notification", bonus.openButton.transform).gameObject.AddComponent<NotificationPoint>();
         bonus.closeButton = Btn("CloseBonusesButton", top, 0, 0, () => bonus.gameObject.SetActive(false), "close", false);
@@ -547,8 +560,10 @@ public static class ShopScene
         var tabCtrl = Loops("Tab", "Off", "On");
         tabCtrl.AddTransition("Off", "Opened", "On");
         tabCtrl.AddTransition("On", "Opened", "Off", false);
-        var tabs = B.Panel("Tabs", panel.transform);
-        At(tabs, 0, 700, 1000, 120);
+        var bar = B.Panel("TabBar", panel.transform);   // the tabs' own strip: GridScaler sizes the cells from their parent
+        At(bar, 0, 700, 1000, 120);
+        var tabs = B.Panel("Tabs", bar);
+        tabs.sizeDelta = bar.sizeDelta;
         tabs.gameObject.AddComponent<GridLayoutGroup>();
         tabs.gameObject.AddComponent<GridScaler>().cols = 4;
         string[] names = { "PromoTab", "CoinsTab", "GemsTab", "StoreTab" }, keys = { "bonus_shop", "tab_coins", "tab_gems", "tab_store" };
@@ -560,8 +575,8 @@ public static class ShopScene
             var tab = Btn(names[i], tabs, 0, 0, () => bonus.SelectType(type), keys[i]);
             Anim(tab.gameObject, tabCtrl);
             bonus.panelButtons[i] = tab.image;
-            var label = tab.GetComponentInChildren<Text>();
-            if (first == null) first = label;
+            var label = tab.GetComponentInChildren<Text>(true);   // the panel is inactive
+            if (first == null) (first = label).resizeTextForBestFit = true;   // the others take the size it fits at
             else label.gameObject.AddComponent<BestFitByRef>().referenceText = first;
         }
         bonus.inactiveColor = new Color(0.6f, 0.6f, 0.6f, 1);
@@ -780,14 +795,16 @@ public static class ShopScene
         LangText("Title", map.transform, 0, 850, "city_map");
         var scroll = B.Panel("Scroll", map.transform);
         At(scroll, 0, 0, 1000, 1500);
-        scroll.gameObject.AddComponent<ScrollRect>().content = scroll;
+        var content = B.Panel("Content", scroll);   // the city, taller than the view
+        content.sizeDelta = new Vector2(1000, 1700);
+        scroll.gameObject.AddComponent<ScrollRect>().content = content;
         scroll.gameObject.AddComponent<VerticalScrollRect>().normPosition = 1;
         ms.closeButton = Btn("CloseButton", map.transform, 0, -850, null, "close");
         ms.shops = new MapShopScript[6];
         for (int i = 0; i < ms.shops.Length; i++)
         {
             bool exists = i < Scenes.Shops.Length;
-            var go = B.Panel("Shop" + (i + 1), scroll);
+            var go = B.Panel("Shop" + (i + 1), content);
             At(go, 0, 600 - 240 * i, 900, 220);
             var s = go.gameObject.AddComponent<MapShopScript>();
             s.shopName = "shop_" + (i + 1);

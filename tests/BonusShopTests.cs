@@ -28,7 +28,7 @@ public class BonusShopTests {
         Play.Click("Main Camera/Canvas/TopPanel/BonusButton");
         Assert.True(Play.Find(Panel).activeSelf);
 
-        Play.Click(Panel + "/Tabs/CoinsTab");
+        Play.Click(Panel + "/TabBar/Tabs/CoinsTab");
         Assert.Equal("More profit: Balloon Dogs", Play.TextAt(Offer + "/TextPanel/Name"));
         double money = main.Money(), balloon = floor.baloonCost;
         Play.Click(BuyOffer);
@@ -36,7 +36,7 @@ public class BonusShopTests {
         Assert.Equal(2 * balloon, floor.baloonCost);
         Assert.Equal("3k", Play.TextAt(BuyOffer + "/Text"));
 
-        Play.Click(Panel + "/Tabs/GemsTab");
+        Play.Click(Panel + "/TabBar/Tabs/GemsTab");
         Assert.Equal("Instant profit", Play.TextAt(Offer + "/TextPanel/Name"));
         money = main.Money();
         double income = main.GetMoneyInTime(4 * 3600);
@@ -55,7 +55,7 @@ public class BonusShopTests {
         MainScript main = Play.Shop();
         var log = AdsTests.Log();
         Play.Click("Main Camera/Canvas/TopPanel/BonusButton");
-        Play.Click(Panel + "/Tabs/StoreTab");
+        Play.Click(Panel + "/TabBar/Tabs/StoreTab");
         Assert.Equal("Handful of crystals", Play.TextAt(Offer + "/TextPanel/Name"));
         Play.Click(BuyOffer);
         Play.Wait(2);

@@ -11,9 +11,9 @@ public class MapTests {
     public void TheMapUnlocksTheShopThisOneHasEarnedAndGoesThere() {
         Saved.Shop("Shop1", ("Shop1AllEarnedMoney", "2e7"));
         Play.Click("Main Camera/Canvas/TopPanel/MapButton");
-        Assert.False(Play.Find(Map + "Scroll/Shop3/GoToButton").GetComponent<Button>().interactable);
+        Assert.False(Play.Find(Map + "Scroll/Content/Shop3/GoToButton").GetComponent<Button>().interactable);
         Play.Wait(1);
-        Play.Click(Map + "Scroll/Shop2/GoToButton");
+        Play.Click(Map + "Scroll/Content/Shop2/GoToButton");
         Play.Wait(1);
 
         Assert.Equal("Shop2", SceneManager.GetActiveScene().name);

@@ -1,6 +1,6 @@
 // Stands in for Unity's player loop (not a Unity API): the host and tests drive frames through it.
-// Order per frame: Time advances, pending Starts, Update, Invoke timers, coroutines, Animators,
-// LateUpdate, end-of-frame destroys, then a pending scene load. Lifecycle
+// Order per frame: Time advances, pending Starts, 2D trigger messages, Update, Invoke timers, coroutines,
+// Animators, LateUpdate, OnGUI, end-of-frame destroys, then a pending scene load. Lifecycle
 // methods are found by reflection whatever their access modifier, and cached per type.
 using System;
 using System.Collections.Generic;
@@ -54,6 +54,7 @@ namespace UnityEngine
                 var snapshot = behaviours.ToArray();
                 foreach (var b in snapshot)
                     if (b is MonoBehaviour mb && mb.isLive && !mb.started && !mb.destroyed) { mb.started = true; Call(mb, "Start"); }
+                Physics2D.SendTriggers();
                 foreach (var b in snapshot)
                     if (b is MonoBehaviour mb && mb.isLive && mb.started && !mb.destroyed) Call(mb, "Update");
                 foreach (var inv in invokes.ToArray())
@@ -70,6 +71,8 @@ namespace UnityEngine
                     if (b is Animator a && a.isLive && !a.destroyed) a.Update(Time.deltaTime);
                 foreach (var b in behaviours.ToArray())
                     if (b is MonoBehaviour mb && mb.isLive && mb.started && !mb.destroyed) Call(mb, "LateUpdate");
+                foreach (var b in behaviours.ToArray())
+                    if (b is MonoBehaviour mb && mb.isLive && mb.started && !mb.destroyed) Call(mb, "OnGUI");
                 foreach (var d in pendingDestroys.ToArray())
                     if (d.time <= Time.time) { pendingDestroys.Remove(d); DestroyNow(d.obj); }
                 Input.Clear();

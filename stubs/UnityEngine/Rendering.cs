@@ -1,6 +1,7 @@
 // Stands in for Unity's orthographic Camera (screen/viewport/world conversions), Renderer,
-// SpriteRenderer, Sprite, Texture2D (pixels kept, images not decoded), LayerMask, and 2D
-// raycasts against BoxCollider2D boxes. Nothing is drawn.
+// SpriteRenderer, Sprite, Texture2D (pixels kept, images not decoded), LayerMask, 2D raycasts
+// against BoxCollider2D boxes, and OnTriggerEnter2D/OnTriggerExit2D when two colliders, one a
+// trigger, start or stop overlapping (no other physics). Nothing is drawn.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -135,6 +136,7 @@ namespace UnityEngine
     {
         internal static readonly List<Collider2D> all = new List<Collider2D>();
         public Vector2 offset;
+        public bool isTrigger;
         public Collider2D() { all.Add(this); }
         internal override void OnRemoved() => all.Remove(this);
         public virtual Bounds bounds => new Bounds(transform.TransformPoint(offset), Vector3.zero);
@@ -192,6 +194,30 @@ namespace UnityEngine
                     best = new RaycastHit2D { collider = c, distance = tMin, point = origin + dir * tMin };
             }
             return best.collider != null ? best : default;
+        }
+
+        static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+
+        // Once a frame: live colliders whose boxes overlap, at least one of them a trigger, are told when they
+        // start (OnTriggerEnter2D) and stop (OnTriggerExit2D) overlapping, each with the other collider.
+        internal static void SendTriggers()
+        {
+            var live = Collider2D.all.Where(c => c.isLive && c.gameObject.InScene).ToArray();
+            var box = live.Select(c => c.bounds).ToArray();
+            var now = new HashSet<(Collider2D, Collider2D)>();
+            for (int i = 0; i < live.Length; i++)
+                for (int j = i + 1; j < live.Length; j++)
+                    if ((live[i].isTrigger || live[j].isTrigger) && box[i].min.x <= box[j].max.x && box[j].min.x <= box[i].max.x
+                        && box[i].min.y <= box[j].max.y && box[j].min.y <= box[i].max.y)
+                        now.Add((live[i], live[j]));
+            foreach (var p in now.Where(p => !touching.Contains(p)).ToArray()) { Send(p.Item1, p.Item2, "OnTriggerEnter2D"); Send(p.Item2, p.Item1, "OnTriggerEnter2D"); }
+            foreach (var p in touching.Where(p => !now.Contains(p)).ToArray()) { Send(p.Item1, p.Item2, "OnTriggerExit2D"); Send(p.Item2, p.Item1, "OnTriggerExit2D"); }
+            touching = now;
+        }
+
+        static void Send(Collider2D to, Collider2D other, string message)
+        {
+            if (to) foreach (var mb in to.GetComponents<MonoBehaviour>()) EngineLoop.CallWith(mb, message, other);
         }
     }
 }
