@@ -71,6 +71,7 @@ public class IAPController : MonoBehaviour, IStoreListener
 
     public void AddIap(IAP iap)
     {
+        iap.iapid = iaps.Count;
         iaps.Add(iap);
     }
 

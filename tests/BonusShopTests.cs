@@ -71,6 +71,25 @@ public class BonusShopTests {
     }
 
     [Fact]
+    public void AfterASaleEachStoreOfferStillAsksForItsOwnProduct() {
+        Saved.Shop("Shop1", ("Shop1Money", "1e10"), ("Shop1AllEarnedMoney", "1e8"));
+        for (int i = 0; i < GameAssets.Floors; i++) {
+            Play.Click("BuyButton(Clone)");
+        }
+        Play.Wait(5);
+        Play.Click("BuisnessMan/Canvas/SellButton");
+        Play.Click("Main Camera/Canvas/SellingPanel/SellButton");
+        Play.Wait(3);
+        var log = AdsTests.Log();
+        Play.Click("Main Camera/Canvas/OptionsButton");
+        Play.Click("Main Camera/Canvas/OptionsPanel/NoAdsButton");
+        BuyOfferNamed("No ads");
+        Play.Wait(2);
+        Assert.Contains("[Purchasing stand-in] purchase of no_ads declined", log);
+        Assert.Empty(Play.exceptions);
+    }
+
+    [Fact]
     public void RestoreAsksTheStoreAndNoAdsIsBoughtThere() {
         Play.Shop();
         var log = AdsTests.Log();
