@@ -44,9 +44,7 @@ public class GreetingPanelSettings : MonoBehaviour
         System.TimeSpan time = System.TimeSpan.FromSeconds(wastedTime);
         if (wastedTimeText != null)
         {
-            // Hours is only the hour component, so whole days drop out: 90000 seconds shows
-            // 01:00:00.
-            wastedTimeText.text = string.Format("{0:D2}:{1:D2}:{2:D2}", time.Hours, time.Minutes, time.Seconds);
+            wastedTimeText.text = string.Format("{0:D2}:{1:D2}:{2:D2}", (int)time.TotalHours, time.Minutes, time.Seconds);
         }
         dimondsCostText.text = dimondsCost.ToString();
         dimondsButton.interactable = main.Dimonds() >= dimondsCost;
@@ -125,7 +123,8 @@ public class GreetingPanelSettings : MonoBehaviour
             if (b == true)
             {       
                 // After one successful ad, waits 0.2 s and runs UseAds, which shows its own ad
-                // before paying.
+                // before paying money * gradeForAds; money is scaled so that the two pay gradeForAds2.
+                money = money * gradeForAds2 / gradeForAds;
                 Invoke("UseAds", 0.2f);
             }
          });

@@ -9,16 +9,17 @@ public class GreetingTests {
     [Theory]
     [InlineData("CloseButton", 1, 0)]
     [InlineData("AdsButton", 2, 0)]
+    [InlineData("AdsButton2", 4, 0)]
     [InlineData("DimondsButton", 3, 10)]
-    public void AfterAnHourAwayTheShopsEarningsArePaidOnceByTheChosenWay(string button, int times, int gems) {
+    public void AfterADayAwayTheShopsHoursAfterClosingArePaidOnceByTheChosenWay(string button, int times, int gems) {
         Play.Shop();
         PlayerPrefs.SetInt("Shop1Workshop0", 1);
         PlayerPrefs.SetString("Dimonds", "15");
-        PlayerPrefs.SetString("Shop1LeaveTime", (DateTime.UtcNow - TimeSpan.FromHours(1)).Ticks.ToString());
+        PlayerPrefs.SetString("Shop1LeaveTime", (DateTime.UtcNow - TimeSpan.FromHours(26)).Ticks.ToString());
         MainScript main = Play.Load("Shop1");
-        double earned = main.GetMoneyInTime(3600), money = main.Money();
+        double earned = main.GetMoneyInTime(2 * 3600), money = main.Money();
         Assert.Equal(MathHelper.DoubleToBeautyText(earned), Play.TextAt(Panel + "/MoneyText"));
-        Assert.Equal("01:00:00", Play.TextAt(Panel + "/WastedTimeText"));
+        Assert.Equal("26:00:00", Play.TextAt(Panel + "/WastedTimeText"));
 
         Play.Click(Panel + "/" + button);
         Play.Wait(2);
