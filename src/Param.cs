@@ -114,8 +114,8 @@ public class Param
 
         if (!timeAfterClose)
         {
-            // Shows only the bonus above the base 1, so a GetLevel of 2.0 prints "1.00%".
-            progressText.text = (GetLevel() - 1).ToString("0.00") + "%";
+            // Shows only the bonus above the base 1 as a percent, so a GetLevel of 2.0 prints "100.00%".
+            progressText.text = ((GetLevel() - 1) * 100).ToString("0.00") + "%";
         }
         else
         {

@@ -20,6 +20,7 @@ public class CharacterTests {
 
         Assert.Equal(100 - 10 - 10 - 20, MainScript.charackter.exp);
         Assert.Equal("60", Play.TextAt(Panel + "ExpText"));
+        Assert.Equal("20.00%", Play.TextAt(Panel + "Params/PriceParam/ProgressBar/Text"));
         Assert.StartsWith("2.50 ", Play.TextAt(Panel + "Params/WorkTimeParam/ProgressBar/Text"));
         Assert.Equal(100 - 10 - 50, main.Dimonds());
         Assert.Equal("outfit1", MainScript.charackter.GetCharacterSprite().name);
