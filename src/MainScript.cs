@@ -218,6 +218,7 @@ public class MainScript : MonoBehaviour
         {
             workshops[i].ReCalculateParameters();
         }
+        UpgradeButtons();
     }
 
     public void WorkshopBuyed()

@@ -78,6 +78,7 @@ public class FloorTests {
         Assert.True(floor.GetLevel() > 20);
         Assert.True(main.Money() < floor.UpgradeCost(floor.GetLevel()));
         Assert.False(Play.Find(Upgrade).GetComponent<UnityEngine.UI.Button>().interactable);
+        Assert.Equal("1x", Play.TextAt("Workshops/Workshop1/Canvas/GradePanel/GradeText"));
         Assert.Empty(Play.exceptions);
     }
 
