@@ -282,14 +282,12 @@ public class TutorialScript : MonoBehaviour
                     YouCharackterScript.instance.openButton.onClick.RemoveListener(ev);
                     ev = null;
                     ReturnPhase();
-                    StartNextPhase();
                 };
                 YouCharackterScript.instance.openButton.onClick.AddListener(ev);
             }
             else
             {
                 ReturnPhase();
-                StartNextPhase();
                 textHided = true;
                 finger.gameObject.SetActive(false);
             }

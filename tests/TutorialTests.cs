@@ -1,4 +1,5 @@
 using GameCore.Localization;
+using UnityEngine;
 using Xunit;
 
 public class TutorialTests {
@@ -26,6 +27,27 @@ public class TutorialTests {
         Assert.Equal(3, TutorialScript.instance.GetPhase());
         Assert.True(Play.Find(Upgrade).activeSelf);
         Assert.Equal(Localizer.instance.GetText("tutorialPhase3"), Play.TextAt(Bubble));
+        Assert.Empty(Play.exceptions);
+    }
+
+    [Fact]
+    public void ASaleDuringTheMapLessonReturnsToItOnceTheCharacterIsShown() {
+        Play.Fresh();
+        PlayerPrefs.SetInt("TutorialPhase", 10);
+        PlayerPrefs.SetString("Shop1AllEarnedMoney", "1e8");
+        for (int i = 0; i < GameAssets.Floors; i++) {
+            PlayerPrefs.SetInt("Shop1Workshop" + i, 1);
+        }
+        Play.Load("Shop1");
+        Play.Wait(5);
+        Play.Click("BuisnessMan/Canvas/SellButton");
+        Play.Click("Main Camera/Canvas/SellingPanel/SellButton");
+        Play.Wait(3);
+        Play.Click("Main Camera/Canvas/TopPanel/CharacterButton");
+        Play.Click("Main Camera/Canvas/CharacterCloseButton");
+        Assert.Equal(11, TutorialScript.instance.GetPhase());
+        Play.Type("click Main Camera/Canvas/TopPanel/MapButton");
+        Assert.Equal(1, PlayerPrefs.GetInt("isTeachToMap"));
         Assert.Empty(Play.exceptions);
     }
 }
