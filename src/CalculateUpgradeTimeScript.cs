@@ -52,7 +52,7 @@ public class CalculateUpgradeTimeScript : MonoBehaviour {
     /// <summary>
     /// Total time for l upgrades is the integral of UpgradeCost over MoneyPerSecondInternal from 0
     /// to l, plus price over the income at level l. l grows while the total keeps falling, and the
-    /// method returns the total and l from the first step that fails to fall.
+    /// method returns the least total and its l.
     /// </summary>
     static float _Calculatetime(WorkshopScript workshop, double price, out int l) {
 
@@ -67,7 +67,8 @@ public class CalculateUpgradeTimeScript : MonoBehaviour {
             result = (float)CalculateIntegral(x => (float)(workshop.UpgradeCost(x) / workshop.MoneyPerSecondInternal(x)), 0, l) + (float)(price / workshop.MoneyPerSecondInternal(l));
         }
 
-        return result;
+        l--;
+        return prev;
 
     }
 
@@ -87,6 +88,7 @@ public class CalculateUpgradeTimeScript : MonoBehaviour {
         double result = nextWorkshop.buildingCost;
         double l = 0;
         if (desiredTime < 1.0f) desiredTime = 1.0f;
+        desiredTime *= 3600f;
         if (result < 1000.0) result = 1000.0;
 
         int r;

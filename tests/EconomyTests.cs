@@ -119,14 +119,18 @@ public class EconomyTests {
     }
 
     [Fact]
-    public void UpgradingOnTheWayShortensTheTimeToTheNextFloorAndPriceHitsTheTarget() {
+    public void TheTimeToTheNextFloorIsTheLeastWithOrWithoutUpgradesAndPriceHitsTheTargetHours() {
         MainScript main = Play.Shop();
         WorkshopScript first = main.workshops[0], second = main.workshops[1];
         float withoutUpgrades = (float)(second.buildingCost / first.MoneyPerSecondInternal(0));
         float time = CalculateUpgradeTimeScript.CalculateTime(first, second);
         Assert.InRange(time, 1, withoutUpgrades - 1);
 
-        second.buildingCost = CalculateUpgradeTimeScript.CalculatePrice(first, second, 3600);
+        second.buildingCost = CalculateUpgradeTimeScript.CalculatePrice(first, second, 1);
         Assert.InRange(CalculateUpgradeTimeScript.CalculateTime(first, second), 3600 * 0.95f, 3600 * 1.05f);
+
+        // At a price no upgrade can shorten, the least time is the one without them.
+        second.buildingCost = 1;
+        Assert.Equal((float)(1 / first.MoneyPerSecondInternal(0)), CalculateUpgradeTimeScript.CalculateTime(first, second));
     }
 }
