@@ -138,6 +138,17 @@ public class MainScript : MonoBehaviour
         {
             Instantiate(greetingPanelPrefab, canvas.transform).GetComponent<GreetingPanelSettings>().Open(this, earned, wastedTime);
         }
+        // Asked a second later, once the tutorial has loaded its phase and the buy buttons have settled.
+        Invoke("ShowInterstitial", 1);
+    }
+
+    // One interstitial when the shop starts, unless the tutorial still holds the player (the roach's gate).
+    void ShowInterstitial()
+    {
+        if (TutorialScript.instance.isCanRoachRun())
+        {
+            AdsController.Instance().ShowAd(AdsProvider.AdType.interstitial, b => { });
+        }
     }
 
     void LateUpdate()

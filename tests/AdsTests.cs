@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class AdsTests {
@@ -52,6 +53,19 @@ public class AdsTests {
         AdsController.Instance().ShowAd(AdsProvider.AdType.unskipablevideo, b => rewarded = b);
         Play.Wait(0.2f);
         Assert.True(rewarded);
+        Assert.Empty(Play.exceptions);
+    }
+
+    [Fact]
+    public void AShopThatTheTutorialNoLongerHoldsStartsWithAnInterstitial() {
+        Play.Fresh();
+        PlayerPrefs.SetInt("TutorialPhase", 20);
+        SceneManager.LoadScene("Shop1");
+        Play.Wait(0.5f);
+        Play.Find("OwnAdsProvider/UnityAdsProvider").GetComponent<UnityAdsProvider>().chance = 0;
+        Play.Wait(1);
+        Assert.True(Play.Find("OwnAdsProvider/AdCanvas/Vertical").activeInHierarchy);
+        Assert.False(Play.Find("Main Camera").activeSelf);
         Assert.Empty(Play.exceptions);
     }
 

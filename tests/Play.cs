@@ -49,10 +49,14 @@ public static class Play {
         return Load(scene);
     }
 
-    /// <summary>Loads a scene on the current save and lets it start.</summary>
+    /// <summary>Loads a scene on the current save and lets it start; the own promo it may open is closed.</summary>
     public static MainScript Load(string scene) {
         SceneManager.LoadScene(scene);
-        Wait(0.5f);
+        Wait(1.5f);
+        GameObject promo = Program.Find("OwnAdsProvider/AdCanvas/Vertical/Close");
+        if (promo != null && promo.activeInHierarchy) {
+            Click("OwnAdsProvider/AdCanvas/Vertical/Close");
+        }
         return MainScript.instance;
     }
 
