@@ -87,6 +87,7 @@ public class FloorTests {
         Assert.True(floor.GetLevel() > 20);
         Assert.True(main.Money() < floor.UpgradeCost(floor.GetLevel()));
         Assert.False(Play.Find(Upgrade).GetComponent<UnityEngine.UI.Button>().interactable);
+        Assert.Equal("1x", Play.TextAt("Workshops/Workshop1/Canvas/GradePanel/GradeText"));
         money = main.Money();
         Play.Wait(10);
         Assert.True(main.Money() - money >= 9 * floor.baloonCost, "the cycle is down to 1 s past level 50");
