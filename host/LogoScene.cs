@@ -25,7 +25,6 @@ public static class LogoScene
         canvas.gameObject.AddComponent<CanvasScaler>();
         canvas.gameObject.AddComponent<GraphicRaycaster>();
         canvas.sizeDelta = new Vector2(Screen.width, Screen.height);
-        canvas.position = new Vector3(Screen.width / 2f, Screen.height / 2f);   // an overlay canvas covers the screen
         return canvas;
     }
 

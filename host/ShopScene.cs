@@ -73,6 +73,7 @@ public static class ShopScene
         canvas.localScale = Vector3.one * 0.01f;
         canvas.localPosition = new Vector3(0, 0, 10);
         var canvasC = canvas.gameObject.AddComponent<Canvas>();
+        canvasC.renderMode = RenderMode.ScreenSpaceCamera;
         canvasC.worldCamera = cam;
         canvas.gameObject.AddComponent<CanvasScaler>().referenceResolution = new Vector2(1080, 1920);
         canvas.gameObject.AddComponent<GraphicRaycaster>();
@@ -176,7 +177,7 @@ public static class ShopScene
         var rt = B.Panel("Canvas", parent);
         rt.sizeDelta = new Vector2(w, h);
         rt.localScale = Vector3.one * 0.01f;
-        rt.gameObject.AddComponent<Canvas>();
+        rt.gameObject.AddComponent<Canvas>().renderMode = RenderMode.WorldSpace;
         rt.gameObject.AddComponent<GraphicRaycaster>();
         return rt;
     }
@@ -352,7 +353,7 @@ public static class ShopScene
         // The buy button: a world button with the coin-and-price button "CoinNText" and a bobbing Animator.
         var bb = B.Panel("BuyButton", null);
         bb.localScale = Vector3.one * 0.01f;
-        bb.gameObject.AddComponent<Canvas>();
+        bb.gameObject.AddComponent<Canvas>().renderMode = RenderMode.WorldSpace;
         var buy = bb.gameObject.AddComponent<Image>();
         buy.sprite = B.Blank();
         bb.gameObject.AddComponent<Button>().targetGraphic = buy;
@@ -780,7 +781,9 @@ public static class ShopScene
         cw.sizeDelta = new Vector2(1080, 1920);
         cw.localScale = Vector3.one * 0.01f;
         cw.localPosition = new Vector3(0, 0, 9);
-        cw.gameObject.AddComponent<Canvas>().sortingOrder = 10;
+        var cwc = cw.gameObject.AddComponent<Canvas>();
+        cwc.renderMode = RenderMode.WorldSpace;
+        cwc.sortingOrder = 10;
         cw.gameObject.AddComponent<GraphicRaycaster>();
 
         var c = new RuntimeAnimatorController { name = "MapShop" };

@@ -37,7 +37,7 @@ public class AdsTests {
         var output = new StringWriter();
         Console.SetOut(output);
         try {
-            Play.Click("OwnAdsProvider/AdCanvas/Vertical");
+            Play.Type("click OwnAdsProvider/AdCanvas/Vertical");   // a finger on the promo, with the camera off
             Play.Wait(0.2f);
         } finally {
             Console.SetOut(console);

@@ -1,15 +1,18 @@
 // Stand-in for Unity's Canvas, CanvasScaler, GraphicRaycaster and ScrollRect. Nothing is drawn; a root
 // Canvas runs the layout of its hierarchy once a frame, in its LateUpdate, and Canvas.ForceUpdateCanvases
-// runs every active layout at once. A root canvas with no camera is a Screen Space - Overlay one (its world
-// is in screen pixels); any other is seen through the root's camera, or else the main camera.
+// runs every active layout at once. A nested canvas shows as its root does: an overlay's rect covers the
+// screen; any other is seen through its camera, or else the main camera.
 // ScrollRect has no dragging: it keeps velocity, moves its content for the normalized positions and, each
 // LateUpdate, brings content that was moved past the view's edges back (Elastic by default, as in Unity).
 using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
+    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+
     public class Canvas : MonoBehaviour
     {
+        public RenderMode renderMode;
         public Camera worldCamera;
         public int sortingOrder;
 
@@ -28,7 +31,13 @@ namespace UnityEngine
         {
             Canvas root = this;
             for (var c = Of(transform.parent); c != null; c = Of(c.transform.parent)) root = c;
-            if (root.worldCamera == null && root.transform.parent == null) return world;
+            if (root.renderMode == RenderMode.ScreenSpaceOverlay)
+            {
+                var rt = (RectTransform)root.transform;
+                Rect r = rt.rect;
+                Vector3 p = rt.InverseTransformPoint(world);
+                return new Vector2((p.x - r.xMin) / r.width * Screen.width, (p.y - r.yMin) / r.height * Screen.height);
+            }
             return (root.worldCamera != null ? root.worldCamera : Camera.main).WorldToScreenPoint(world);
         }
 
