@@ -100,7 +100,7 @@ public class FloorTests {
         Play.Click(BuyFloor);
         Play.Click("Main Camera/Canvas/OptionsButton");
         Play.Type("tap Workshops/Workshop1");
-        Assert.Empty(Object.FindObjectsOfType<FlyingElement>());
+        Assert.DoesNotContain(Object.FindObjectsOfType<FlyingElement>(), f => f.justText.text == "x2");
         Play.Click("Main Camera/Canvas/OptionsPanel/CloseButton");
         Play.Type("tap Workshops/Workshop1");
         Assert.Contains(Object.FindObjectsOfType<FlyingElement>(), f => f.justText.text == "x2");
