@@ -22,7 +22,10 @@ namespace UnityEngine
         public static Canvas Of(Transform t)
         {
             for (; t != null; t = t.parent)
-                if (t.GetComponent<Canvas>() != null) return t.GetComponent<Canvas>();
+            {
+                var c = t.GetComponent<Canvas>();
+                if (c != null) return c;
+            }
             return null;
         }
 
