@@ -115,11 +115,12 @@ public static class Program
         else if (!b.enabled || !b.interactable) Console.WriteLine(path + " is not interactable");
         else
         {
-            Console.WriteLine("clicked " + path);
             // A finger presses it: it touches the screen at the button and lifts, then the button's onClick runs.
             var corners = new Vector3[4];
             ((RectTransform)go.transform).GetWorldCorners(corners);
             Vector2 p = Canvas.Of(go.transform).WorldToScreen((corners[0] + corners[2]) / 2);
+            if (float.IsNaN(p.x)) { Console.WriteLine(path + " is not on the screen"); Frames(2); return; }
+            Console.WriteLine("clicked " + path);
             Touch(p, Vector2.zero, TouchPhase.Began);
             Touch(p, Vector2.zero, TouchPhase.Ended);
             // As Unity's event system does, an exception in a handler is logged and play goes on.

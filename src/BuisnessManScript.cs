@@ -30,6 +30,12 @@ public class BuisnessManScript : Person
 		canMove = true;
 	}
 
+	// Sent away after a sale: he comes again only when called.
+	public void Dismiss()
+	{
+		canMove = false;
+	}
+
 	public void SetSellingPanel(SellingPanelScript sellingPanelScript)
 	{
 		openPanelBtn.onClick.RemoveAllListeners();

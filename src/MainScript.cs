@@ -142,11 +142,13 @@ public class MainScript : MonoBehaviour
         Invoke("ShowInterstitial", 1);
     }
 
-    // One interstitial when the shop starts, unless the tutorial still holds the player (the roach's gate).
+    // The top banner and one interstitial when the shop starts, unless the tutorial still holds the player
+    // (the roach's gate); a promo hides the banner and gives it back on close.
     void ShowInterstitial()
     {
         if (TutorialScript.instance.isCanRoachRun())
         {
+            AdsController.Instance().ShowTopBanner();
             AdsController.Instance().ShowAd(AdsProvider.AdType.interstitial, b => { });
         }
     }
@@ -572,6 +574,7 @@ public class MainScript : MonoBehaviour
         MakeBaloonCanBuy();
         buisnessManScript.transform.position = buisnessManScript.start;
         buisnessManScript.enabled = false;
+        buisnessManScript.Dismiss();
         UpdateTexts();
         UpgradeButtons();
         CheckCamBounds();

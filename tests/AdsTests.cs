@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -56,16 +57,23 @@ public class AdsTests {
         Assert.Empty(Play.exceptions);
     }
 
-    [Fact]
-    public void AShopThatTheTutorialNoLongerHoldsStartsWithAnInterstitial() {
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void AShopThatTheTutorialNoLongerHoldsStartsWithTheBannerAndAnInterstitial(bool noAds) {
         Play.Fresh();
         PlayerPrefs.SetInt("TutorialPhase", 20);
+        PlayerPrefs.SetInt("NoAds", noAds ? 1 : 0);
         SceneManager.LoadScene("Shop1");
         Play.Wait(0.5f);
         Play.Find("OwnAdsProvider/UnityAdsProvider").GetComponent<UnityAdsProvider>().chance = 0;
         Play.Wait(1);
-        Assert.True(Play.Find("OwnAdsProvider/AdCanvas/Vertical").activeInHierarchy);
-        Assert.False(Play.Find("Main Camera").activeSelf);
+        Assert.Equal(!noAds, Play.Find("OwnAdsProvider/AdCanvas/Vertical").activeInHierarchy);
+        Assert.Equal(noAds, Play.Find("Main Camera").activeSelf);
+        if (!noAds) {
+            Play.Click("OwnAdsProvider/AdCanvas/Vertical/Close");
+        }
+        Assert.Equal(!noAds, Advertisement.Banner.isShowing);   // the promo gave the banner back
         Assert.Empty(Play.exceptions);
     }
 

@@ -32,12 +32,20 @@ public class SellingTests {
         Play.Wait(4);
         Assert.True(Play.Find("Shop/Papers").GetComponent<ParticleSystem>().isPlaying, "a new shop arrives");
         Assert.True(MainScript.buisnessManScript.enabled);
+        Assert.Equal(MainScript.buisnessManScript.start, MainScript.buisnessManScript.transform.position);   // he stays away
 
         Assert.Equal(exp, MainScript.charackter.exp);
         Assert.Equal(gems, main.Dimonds());
         Assert.Equal(0, main.BuyedWorkshopsCount());
         Assert.Equal(3, main.Money());
         Assert.Equal("3", Play.TextAt("BuyButton(Clone)/CoinNText/Text"));
+
+        main.UpgradeMoney(1e10);
+        for (int i = 0; i < GameAssets.Floors; i++) {
+            Play.Click("BuyButton(Clone)");
+        }
+        Play.Wait(2);
+        Assert.True(MainScript.buisnessManScript.transform.position.y < MainScript.buisnessManScript.start.y, "every floor bought again calls him");
         Assert.Empty(Play.exceptions);
     }
 }

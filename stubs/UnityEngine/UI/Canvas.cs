@@ -1,7 +1,7 @@
 // Stand-in for Unity's Canvas, CanvasScaler, GraphicRaycaster and ScrollRect. Nothing is drawn; a root
 // Canvas runs the layout of its hierarchy once a frame, in its LateUpdate, and Canvas.ForceUpdateCanvases
 // runs every active layout at once. A nested canvas shows as its root does: an overlay's rect covers the
-// screen; any other is seen through its camera, or else the main camera.
+// screen; any other is seen through its camera, or else the main camera, and with neither it is not on the screen.
 // ScrollRect has no dragging: it keeps velocity, moves its content for the normalized positions and, each
 // LateUpdate, brings content that was moved past the view's edges back (Elastic by default, as in Unity).
 using UnityEngine.EventSystems;
@@ -41,7 +41,8 @@ namespace UnityEngine
                 Vector3 p = rt.InverseTransformPoint(world);
                 return new Vector2((p.x - r.xMin) / r.width * Screen.width, (p.y - r.yMin) / r.height * Screen.height);
             }
-            return (root.worldCamera != null ? root.worldCamera : Camera.main).WorldToScreenPoint(world);
+            Camera cam = root.worldCamera != null ? root.worldCamera : Camera.main;
+            return cam != null ? (Vector2)cam.WorldToScreenPoint(world) : new Vector2(float.NaN, float.NaN);   // no camera shows it: off the screen
         }
 
         void LateUpdate()
