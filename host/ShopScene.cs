@@ -330,7 +330,7 @@ public static class ShopScene
         jet.AddComponent<ParticleSystem>();
         jet.AddComponent<EmitParticlesBySpeed>();
         var trail = B.Obj("Trail");   // stays where he lands (gPoint): the trail fades as he comes down to it
-        trail.transform.position = new Vector3(3.5f, 5.5f, 0);
+        trail.transform.position = GameObject.Find("gPoint").transform.position;
         var ct = trail.AddComponent<ClearTrailRenderer>();
         ct.trail = trail.AddComponent<LineRenderer>();
         ct.point1 = jet.transform;
