@@ -74,10 +74,7 @@ public class BonusesScript : MonoBehaviour
         OpenBonusPanel(0);
         bonuses.Sort(delegate (BonusScriptableObject a, BonusScriptableObject b)
         {
-            if (a.moneyCost <= b.moneyCost)
-                return -1;
-            else
-                return 1;
+            return a.moneyCost.CompareTo(b.moneyCost);
         });
         IAPController.Instance().Init();
     }
@@ -261,21 +258,17 @@ public class BonusesScript : MonoBehaviour
             sortedBonuses.Sort(delegate (BonusScriptableObject a, BonusScriptableObject b)
             {
                 if ((a as SaleBonusScriptableObject) != null)
-                    return -1;
-                if (a.type < b.type)
-                    return -1;
-                else
+                    return (b as SaleBonusScriptableObject) != null ? 0 : -1;
+                if ((b as SaleBonusScriptableObject) != null)
                     return 1;
+                return a.type.CompareTo(b.type);
             });
         else
             sortedBonuses.Sort(delegate (BonusScriptableObject a, BonusScriptableObject b)
             {
                 if (a.prior == b.prior)
                 {
-                    if (a.moneyCost < b.moneyCost)
-                        return -1;
-                    else
-                        return 1;
+                    return a.moneyCost.CompareTo(b.moneyCost);
                 }
                 else
                 if (a.prior < b.prior)

@@ -19,7 +19,7 @@ using UnityEngine;
  
          for(int i = 0; i < pointNumber;i++)
          {
-             trail.SetPosition(i,Vector3.Lerp(point1.transform.position, point2.transform.position, (float)i / (float)pointNumber));
+             trail.SetPosition(i,Vector3.Lerp(point1.transform.position, point2.transform.position, (float)i / (float)(pointNumber - 1)));
          }
  
         trail.startColor = Color.white * Mathf.Abs(point2.transform.position.y - transform.position.y) / maxDistance;

@@ -47,7 +47,7 @@ public class EventsForAnimator : MonoBehaviour
 
     public void DestroyGO()
     {
-        if (manageBlackBack)
+        if (manageBlackBack && !CheckOtherWindowsOpened(false))
             blackBack.gameObject.SetActive(false);
         Destroy(gameObject);
     }

@@ -119,7 +119,9 @@ public class FlyingElement : MonoBehaviour
     public void Off()
     {
         // The callback is cleared after one call, so whether the Invoke timer or the fade-out
-        // reaches Off, the amount is paid only once.
+        // reaches Off, the amount is paid only once; the other one's timer is cancelled so that it
+        // cannot end the element after the pool has reused it.
+        CancelInvoke("Off");
         if (upgrade != null)
         {
             upgrade(upgradeCount);

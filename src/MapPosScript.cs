@@ -26,6 +26,6 @@ public class MapPosScript : MonoBehaviour
     public void SetPosToZero()
     {
         scrollRect.StopMovement();
-        contentPanel.transform.position = contentPanel.transform.TransformPoint(new Vector3(0, -Screen.height, 0));
+        contentPanel.anchoredPosition = Vector2.zero;
     }
 }

@@ -217,8 +217,8 @@ public class OwnAdsProvider : AdsProvider
     }
 
     /// <summary>
-    /// Returns null for a missing file; otherwise the 2x2 placeholder texture is resized by
-    /// LoadImage to the decoded image's dimensions.
+    /// Returns null for a missing file or one that does not decode; otherwise the 2x2 placeholder
+    /// texture is resized by LoadImage to the decoded image's dimensions.
     /// </summary>
     Texture2D LoadTexture(string path)
     {
@@ -230,8 +230,7 @@ public class OwnAdsProvider : AdsProvider
         byte[] data = System.IO.File.ReadAllBytes(path);
 
         Texture2D result = new Texture2D(2, 2, TextureFormat.RGB24, false);
-        result.LoadImage(data);
-        return result;
+        return result.LoadImage(data) ? result : null;
     }
     /// <summary>
     /// Writes to Data/fname under the persistent data path, creating the folder and deleting any
@@ -345,11 +344,12 @@ public class OwnAdsProvider : AdsProvider
     }
 
     /// <summary>
-    /// Closes at once, which restores the game, and opens gameUrl through Invoke 0.1 seconds later.
+    /// Opens gameUrl and closes, which restores the game; no timer waits for the game's time scale,
+    /// which Close may set back to zero.
     /// </summary>
     public void GoToUrl()
     {
-        Invoke("OpenURL", 0.1f);
+        OpenURL();
         Close();
     }
 

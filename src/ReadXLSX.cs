@@ -27,6 +27,11 @@ public class ReadXLSX : MonoBehaviour
 
         for (int row = sheet.FirstRowNum; row <= sheet.LastRowNum; row++)
         {
+            if (sheet.GetRow(row) == null) // a blank row has no row object
+            {
+                continue;
+            }
+
             for (int col = sheet.GetRow(row).FirstCellNum; col < sheet.GetRow(row).LastCellNum; col++)
             {
                 print(sheet.GetRow(row).GetCell(col) + " ");

@@ -36,6 +36,11 @@ using UnityEngine;
 
      private void OnEnable()
      {
+         if(startPos == null || endPos == null)
+         {
+             return;
+         }
+ 
          InstantPoses();
      }
 

@@ -50,6 +50,7 @@ public class ShopScript : MonoBehaviour
         else
         {
             MainScript.buisnessManScript = FindObjectOfType<BuisnessManScript>();
+            MainScript.buisnessManScript.enabled = false;
         }
         anim = GetComponentInChildren<Animator>();
         papersEffect.gameObject.SetActive(false);

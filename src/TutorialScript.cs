@@ -287,9 +287,9 @@ public class TutorialScript : MonoBehaviour
             }
             else
             {
-                ReturnPhase();
                 textHided = true;
                 finger.gameObject.SetActive(false);
+                ReturnPhase();
             }
         }
         else

@@ -38,6 +38,9 @@ public class UnityAdsProvider : AdsProvider
 
     public override void Init()
     {
+        // Init runs again from ShowAd until the service reports initialized: the coroutines of the
+        // earlier call stop, so one of each runs and a result is handed on once.
+        StopAllCoroutines();
         if (adsSettings != null)
         {
             unityAdsGameID = adsSettings.GetValue<int>("UNITYADSGAMEID", unityAdsGameID);

@@ -120,11 +120,13 @@ public class WorkshopScript : MonoBehaviour {
     }
 
     private void Start() {
-        GameObject amimalSample = Instantiate(new GameObject(), transform);
+        GameObject amimalSample = new GameObject();
+        amimalSample.transform.SetParent(transform, false);
         amimalSample.name = "animalSample";
         var sprRend = amimalSample.AddComponent<SpriteRenderer>();
         sprRend.sprite = animalFrames[animalFrames.Count - 1];
-        GameObject ass = Instantiate(new GameObject(), amimalSample.transform);
+        GameObject ass = new GameObject();
+        ass.transform.SetParent(amimalSample.transform, false);
         ass.name = "sampleAnimalAss";
         ass.transform.position = AssFindScript.FindAss(sprRend, sprRend.sprite);
         amimalSample.gameObject.SetActive(false);
@@ -251,8 +253,8 @@ public class WorkshopScript : MonoBehaviour {
                         prevDif = curNextDif;
                     }
                 }
+                Debug.Log("this UpgradeCost =" + UpgradeCost(i) + " in Level " + i + " ==  prevUpgradeCost=" + main.workshops[workshopLevel - 1].UpgradeCost(index) + " in Level " + index + " E="+ main.workshops[workshopLevel - 1].MoneyPerSecondInternal(index));
             }
-            Debug.Log("this UpgradeCost =" + UpgradeCost(i) + " in Level " + i + " ==  prevUpgradeCost=" + main.workshops[workshopLevel - 1].UpgradeCost(index) + " in Level " + index + " E="+ main.workshops[workshopLevel - 1].MoneyPerSecondInternal(index));
         }
     }
 
@@ -490,8 +492,8 @@ public class WorkshopScript : MonoBehaviour {
     }
 
     public void ReCalculateParameters() {
-        RecalculateCurrentUpgradeCost();
         currentMaxUpgradeCount = -1;
+        RecalculateCurrentUpgradeCost();
         upgradeCostText.text = MathHelper.DoubleToBeautyText(currentUpgradeCost);
         miningSpeed = GetMiningSpeed(level);
         if(miningSpeed > maxMiningSpeed) {

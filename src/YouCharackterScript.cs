@@ -187,14 +187,14 @@ public class YouCharackterScript : MonoBehaviour
         {
             exp -= number; // Забираем у бизнесмена опыт
 
-            expText.text = MathHelper.DoubleToBeautyText(exp);
-
             // Example: exp 5 and a cost of 8 leave -3, which is clamped to 0, and the call still
             // returns 1.
             if (exp <= 0)
             {
                 exp = 0;
             }
+
+            expText.text = MathHelper.DoubleToBeautyText(exp);
             return 1;
         }
         else

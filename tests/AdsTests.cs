@@ -28,6 +28,7 @@ public class AdsTests {
         // As AdsSettings' UnityAdsProviderCHANCE=0 would: the interstitial can only be the own promo.
         Play.Find("OwnAdsProvider/UnityAdsProvider").GetComponent<UnityAdsProvider>().chance = 0;
         bool? finished = null;
+        Time.timeScale = 0;   // a paused game: the promo runs it and gives the pause back
         AdsController.Instance().ShowAd(AdsProvider.AdType.interstitial, b => finished = b);
         Play.Wait(0.1f);
         Assert.False(Play.Find("Main Camera").activeSelf);
@@ -47,6 +48,8 @@ public class AdsTests {
         Assert.True(Play.Find("Main Camera").activeSelf);
         Assert.False(Play.Find("OwnAdsProvider/AdCanvas").activeSelf);
         Assert.Contains("OpenURL https://example.com/game", output.ToString());
+        Assert.Equal(0, Time.timeScale);
+        Time.timeScale = 1;
 
         // The network provider kept running under the promo: a rewarded video still comes back.
         Play.Find("OwnAdsProvider/UnityAdsProvider").GetComponent<UnityAdsProvider>().chance = 1;

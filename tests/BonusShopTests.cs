@@ -27,9 +27,14 @@ public class BonusShopTests {
         WorkshopScript floor = main.workshops[0];
         Play.Click("Main Camera/Canvas/TopPanel/BonusButton");
         Assert.True(Play.Find(Panel).activeSelf);
+        Transform content = Play.Find(Panel + "/Scroll/Viewport/Content").transform;
+        Assert.Equal("PromoSale(Clone)", content.GetChild(0).name);   // the sale leads the first tab
 
+        content.GetComponent<AutoExpandGridLayoutGroup>().padding = new RectOffset(20, 20, 0, 0);
         Play.Click(Panel + "/TabBar/Tabs/CoinsTab");
         Assert.Equal("More profit: Balloon Dogs", Play.TextAt(Offer + "/TextPanel/Name"));
+        var first = (RectTransform)content.GetChild(0);   // the offers fill the 1000 wide list inside its padding
+        Assert.Equal(new Vector2(20, 960), new Vector2(first.offsetMin.x, first.rect.width));
         double money = main.Money(), balloon = floor.baloonCost;
         Play.Click(BuyOffer);
         Assert.Equal(money - 300, main.Money());

@@ -83,6 +83,8 @@ public class FloorTests {
             Play.Click(Switcher);
         }
         Assert.Equal("max", Play.TextAt(Switcher + "/Text"));
+        Play.Click(BuyFloor);
+        Assert.Equal("19x", Play.TextAt("Workshops/Workshop2/Canvas/GradePanel/GradeText"));   // what 915 coins buy on the new floor
         Play.Click(Upgrade);
         Assert.True(floor.GetLevel() > 20);
         Assert.True(main.Money() < floor.UpgradeCost(floor.GetLevel()));

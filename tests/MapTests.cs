@@ -11,6 +11,7 @@ public class MapTests {
     public void TheMapUnlocksTheShopThisOneHasEarnedAndGoesThere() {
         Saved.Shop("Shop1", ("Shop1AllEarnedMoney", "2e7"));
         Play.Click("Main Camera/Canvas/TopPanel/MapButton");
+        Assert.Equal(1, Play.Find(Map + "Scroll").GetComponent<ScrollRect>().verticalNormalizedPosition, 3);   // the list starts at its top
         Assert.False(Play.Find(Map + "Scroll/Content/Shop3/GoToButton").GetComponent<Button>().interactable);
         Play.Wait(1);
         Play.Click(Map + "Scroll/Content/Shop2/GoToButton");

@@ -50,4 +50,17 @@ public class TutorialTests {
         Assert.Equal(1, PlayerPrefs.GetInt("isTeachToMap"));
         Assert.Empty(Play.exceptions);
     }
+
+    [Fact]
+    public void ACharacterLessonAlreadyTaughtGoesBackToTheSavedLessonWithItsFinger() {
+        Play.Fresh();
+        PlayerPrefs.SetInt("TutorialPhase", 100);
+        PlayerPrefs.SetInt("WasPhase", 11);
+        PlayerPrefs.SetInt("isTeachToPump", 1);
+        Play.Load("Shop1");
+        Play.Wait(2);
+        Assert.Equal(11, TutorialScript.instance.GetPhase());
+        Assert.True(Play.Find("Main Camera/Canvas/TopPanel/MapButton/Finger(Clone)").activeSelf);
+        Assert.Empty(Play.exceptions);
+    }
 }

@@ -42,6 +42,7 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
         public void StopCoroutine(IEnumerator routine) => EngineLoop.coroutines.FindAll(c => c.owner == this && c.routine == routine).ForEach(c => c.Stop());
         public void StopCoroutine(string methodName) => EngineLoop.StopCoroutines(this, methodName);
+        public void StopAllCoroutines() => EngineLoop.StopCoroutines(this, null);
     }
 
     public class YieldInstruction { }

@@ -90,7 +90,7 @@ namespace GameCore.Localization
 
         public static bool Inited()
         {
-            return instance == null ? false : true;
+            return _instance == null ? false : true;
         }
 
         public Localization[] GetLocalizations()

@@ -255,7 +255,7 @@ namespace UnityEngine.UI
             }
 
             Vector2 requiredSpace = new Vector2(
-                actualCellCountX * cellSize.x + (actualCellCountX - 1) * spacing.x,
+                width - padding.horizontal,
                 actualCellCountY * cellSize.y + (actualCellCountY - 1) * spacing.y
             );
             Vector2 startOffset = new Vector2(
@@ -283,7 +283,7 @@ namespace UnityEngine.UI
                 if (cornerY == 1)
                     positionY = actualCellCountY - 1 - positionY;
 
-                float myWidth = (width - spacing[0] * (actualCellCountX - 1)) / actualCellCountX;
+                float myWidth = (width - padding.horizontal - spacing[0] * (actualCellCountX - 1)) / actualCellCountX;
 
                 SetChildAlongAxis(rectChildren[i], 0, startOffset.x + (myWidth + spacing[0]) * positionX, myWidth);
                 SetChildAlongAxis(rectChildren[i], 1, startOffset.y + (cellSize[1] + spacing[1]) * positionY, cellSize[1]);
