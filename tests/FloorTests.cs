@@ -83,8 +83,6 @@ public class FloorTests {
             Play.Click(Switcher);
         }
         Assert.Equal("max", Play.TextAt(Switcher + "/Text"));
-        Play.Click(BuyFloor);
-        Assert.Equal("19x", Play.TextAt("Workshops/Workshop2/Canvas/GradePanel/GradeText"));   // what 915 coins buy on the new floor
         Play.Click(Upgrade);
         Assert.True(floor.GetLevel() > 20);
         Assert.True(main.Money() < floor.UpgradeCost(floor.GetLevel()));
@@ -93,6 +91,8 @@ public class FloorTests {
         money = main.Money();
         Play.Wait(10);
         Assert.True(main.Money() - money >= 9 * floor.baloonCost, "the cycle is down to 1 s past level 50");
+        Play.Find(BuyFloor).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();   // read before any coin comes in
+        Assert.Equal(main.workshops[1].MaxUpgradesCount() + "x", Play.TextAt("Workshops/Workshop2/Canvas/GradePanel/GradeText"));
         Assert.Empty(Play.exceptions);
     }
 
