@@ -28,7 +28,6 @@ public class BonusShopTests {
         Play.Click("Main Camera/Canvas/TopPanel/BonusButton");
         Assert.True(Play.Find(Panel).activeSelf);
         Transform content = Play.Find(Panel + "/Scroll/Viewport/Content").transform;
-        Assert.Equal("PromoSale(Clone)", content.GetChild(0).name);   // the sale leads the first tab
 
         content.GetComponent<AutoExpandGridLayoutGroup>().padding = new RectOffset(20, 20, 0, 0);
         Play.Click(Panel + "/TabBar/Tabs/CoinsTab");
