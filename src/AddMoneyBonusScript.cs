@@ -34,29 +34,29 @@ public class AddMoneyBonusScript : BonusScriptableObject
 
 	public override string GetDesc()
 	{
-		string str1 = string.Empty;
+		string desc = string.Empty;
 		if (dimonds > 0)
-			str1 += "+" + dimonds + " " + Localizer.instance.GetText("crystals");
+			desc += "+" + dimonds + " " + Localizer.instance.GetText("crystals");
 		if (money > 0.0)
-			str1 = str1 + "\n+" + money + " " + Localizer.instance.GetText("moneys");
-		return str1;
+			desc = desc + "\n+" + money + " " + Localizer.instance.GetText("moneys");
+		return desc;
 	}
 
 	public override void Save(MainScript main, string preStr)
 	{
-		preStr += base.name;
+		preStr += name;
 		PlayerPrefs.SetInt(preStr + "isBuyed", IsBuyed() ? 1 : 0);
 	}
 
 	public override void Load(MainScript main, string preStr)
 	{
-		preStr += base.name;
+		preStr += name;
 		isBuyed = PlayerPrefs.GetInt(preStr + "isBuyed", 0) == 1;
 	}
 
 	public override void ResetSave(MainScript main, string preStr)
 	{
-		preStr += base.name;
+		preStr += name;
 		PlayerPrefs.DeleteKey(preStr + "isBuyed");
 	}
 
@@ -68,14 +68,14 @@ public class AddMoneyBonusScript : BonusScriptableObject
 	{
 		if (dimonds > 0)
 		{
-			Transform parent = (MainScript.instance.dimondsText).transform.parent;
+			Transform parent = MainScript.instance.dimondsText.transform.parent;
 			if (parent != null)
-				MainScript.flyingElementsManager.CreateX(count, rate, main, new FlyingElement.UpgradeSmth(main.UpgradeDimonds), dimonds, Camera.main.ScreenToWorldPoint(new Vector2(Screen.width, Screen.height) / 2f), parent, string.Empty, MainScript.flyingElementsManager.dimondSprite, 10, false);
+				MainScript.flyingElementsManager.CreateX(count, rate, main, main.UpgradeDimonds, dimonds, Camera.main.ScreenToWorldPoint(new Vector2(Screen.width, Screen.height) / 2f), parent, string.Empty, MainScript.flyingElementsManager.dimondSprite, 10, false);
 		}
 		if (money > 0.0)
 		{
-			Transform parent = (MainScript.instance.moneyText).transform.parent;
-			MainScript.flyingElementsManager.CreateX(count, rate, main, new FlyingElement.UpgradeSmth(main.UpgradeMoney), this.money, transform.position, parent, string.Empty, MainScript.flyingElementsManager.coinSprite, 10, false);
+			Transform parent = MainScript.instance.moneyText.transform.parent;
+			MainScript.flyingElementsManager.CreateX(count, rate, main, main.UpgradeMoney, this.money, transform.position, parent, string.Empty, MainScript.flyingElementsManager.coinSprite, 10, false);
 		}
 	}
 }

@@ -33,19 +33,19 @@ public class AllDayScript : BonusScriptableObject
 
 	public override void Save(MainScript main, string preStr)
 	{
-		preStr += base.name;
+		preStr += name;
 		PlayerPrefs.SetInt(preStr + nameof (isBuyed), this.IsBuyed() ? 1 : 0);
 	}
 
 	public override void ResetSave(MainScript main, string preStr)
 	{
-		preStr += base.name;
+		preStr += name;
 		PlayerPrefs.DeleteKey(preStr + nameof (isBuyed));
 	}
 
 	public override void Load(MainScript main, string preStr)
 	{
-		preStr += base.name;
+		preStr += name;
 		isBuyed = PlayerPrefs.GetInt(preStr + nameof(isBuyed), 0) == 1;
 	}
 

@@ -174,9 +174,9 @@ public class BonusScriptableObject: ScriptableObject {
         return iap;
     }
 
-    public void Buy(BonusesScript bonusesScript, UnityEngine.Transform transform, string preStr, bool free = false) {
+    public void Buy(BonusesScript bonusesScript, Transform transform, string preStr, bool free = false) {
 
-        bool flag = false;
+        bool isPaid = false;
 
         MainScript main = Camera.main.GetComponent<MainScript>();
 
@@ -191,7 +191,7 @@ public class BonusScriptableObject: ScriptableObject {
 
                 // In debug mode, purchase bonuses are granted without contacting the store.
                 if (ParamsManager.Wholeparams().debugMode && type == Selection.purchaces) {
-                    flag = true;
+                    isPaid = true;
                 }
                 else {
                    
@@ -202,7 +202,7 @@ public class BonusScriptableObject: ScriptableObject {
                     Debug.Log("Money type: coins");
 
                     main.UpgradeMoney(-moneyCost);
-                    flag = true;
+                    isPaid = true;
                 }
 
                     if (type == Selection.dimonds && main.Dimonds() >= moneyCost) {
@@ -210,10 +210,10 @@ public class BonusScriptableObject: ScriptableObject {
                     Debug.Log("Money type: dimonds");
 
                     main.UpgradeDimonds((int)(-moneyCost));
-                    flag = true;
+                    isPaid = true;
                 }
 
-                // A store purchase leaves flag false, because activation happens later in the
+                // A store purchase leaves isPaid false, because activation happens later in the
                 // onPurchased listener that Init set up.
                 if (type == Selection.purchaces) {
 
@@ -236,10 +236,10 @@ public class BonusScriptableObject: ScriptableObject {
         else {
             // Free grants skip every payment check, though an already bought one-time bonus was
             // rejected above.
-            flag = true;
+            isPaid = true;
         }
 
-        if (flag) {
+        if (isPaid) {
 
             Debug.Log("Покупка совершена " + GetName(main));
 

@@ -89,9 +89,9 @@ public class BonusesScript : MonoBehaviour
         return openedPanel;
     }
 
-    public List<Image> GetImagesByName(GameObject temp, string name)
+    public List<Image> GetImagesByName(GameObject root, string name)
     {
-        Image[] iconChilds = temp.GetComponentsInChildren<Image>();
+        Image[] iconChilds = root.GetComponentsInChildren<Image>();
         List<Image> iconsResult = new List<Image>();
         for (int i = 0; i < iconChilds.Length; i++)
         {
@@ -285,7 +285,7 @@ public class BonusesScript : MonoBehaviour
             newObj = Instantiate(isSalePromo?promoSalePrefab:promoPrefab, bonusesContainer).transform;
             if (i == 0)
                 firstChild = newObj as RectTransform;
-            Text moneyCost = null;
+            Text costText = null;
             Button btn = null;
             if (!isSalePromo)
             {
@@ -302,18 +302,17 @@ public class BonusesScript : MonoBehaviour
                 {
                     backImage.sprite = plankPurple;
                 }
-                var content = newObj.Find("TextPanel");
-                var content2 = newObj.Find("ImagePanel");
-                Image iconOfBonus = content2.Find("Icon").GetComponent<Image>();
+                var textPanel = newObj.Find("TextPanel");
+                var imagePanel = newObj.Find("ImagePanel");
+                Image iconOfBonus = imagePanel.Find("Icon").GetComponent<Image>();
                 iconOfBonus.sprite = sortedBonuses[i].GetImage(main);
-                var oldSize = iconOfBonus.rectTransform.sizeDelta;
                 var newSize = iconOfBonus.sprite.rect.size / referenceSize;
                 iconOfBonus.rectTransform.anchorMax =
                     new Vector2(1, Mathf.Clamp(newSize.y, 0f, iconOfBonus.rectTransform.anchorMax.y));
 
-                content.Find("Name").GetComponent<Text>().text = sortedBonuses[i].GetName(main);
-                content.Find("Discription").GetComponent<Text>().text = sortedBonuses[i].GetDesc();
-                btn = content.Find("BuyButton").GetComponent<Button>();
+                textPanel.Find("Name").GetComponent<Text>().text = sortedBonuses[i].GetName(main);
+                textPanel.Find("Discription").GetComponent<Text>().text = sortedBonuses[i].GetDesc();
+                btn = textPanel.Find("BuyButton").GetComponent<Button>();
             }
             else
             {
@@ -322,32 +321,32 @@ public class BonusesScript : MonoBehaviour
                 // ставим кнопку
                 btn = newObj.Find("BuyButton").GetComponent<Button>();
             }
-            moneyCost = btn.transform.Find("Text").GetComponent<Text>();
+            costText = btn.transform.Find("Text").GetComponent<Text>();
             int idx = i;
             btn.onClick.AddListener(() => sortedBonuses[idx].Buy(this, btn.transform, SceneManager.GetActiveScene().name, false));
             
             btn.transform.Find("Image").GetComponent<Image>().sprite = moneySprites[sortedBonuses[i].GetPurchacheType() - 1];
-            moneyCost.text = MathHelper.DoubleToBeautyText(sortedBonuses[i].moneyCost);
+            costText.text = MathHelper.DoubleToBeautyText(sortedBonuses[i].moneyCost);
 
             if (sortedBonuses[i].GetIAP() != null)
             {
                 IAP iap = sortedBonuses[i].GetIAP();
                 if (!IAPController.Instance().Ready())
                 {
-                    moneyCost.text = string.Empty;
+                    costText.text = string.Empty;
                     if (!ParamsManager.Wholeparams().debugMode)
                         btn.interactable = false;
-                    iap.lblPrice = moneyCost;
+                    iap.lblPrice = costText;
                 }
                 else
                 {
                     btn.interactable = true;
-                    moneyCost.text = IAPController.Instance().GetPrice(iap.iapid);
+                    costText.text = IAPController.Instance().GetPrice(iap.iapid);
                 }
             }
             createdButtons.Add(btn);
         }
-        GameObject obj = Instantiate(promoPlaceHolder, bonusesContainer);
+        Instantiate(promoPlaceHolder, bonusesContainer);
 
         UpdateButtons();
     }

@@ -38,26 +38,26 @@ public class GiveMoneyForTimeBonusScript : BonusScriptableObject
 
 	public override void Save(MainScript main, string preStr)
 	{
-		preStr += base.name;
+		preStr += name;
 		PlayerPrefs.SetInt(preStr + "isBuyed", IsBuyed() ? 1 : 0);
 	}
 
 	public override void Load(MainScript main, string preStr)
 	{
-		preStr += base.name;
+		preStr += name;
 		isBuyed = PlayerPrefs.GetInt(preStr + "isBuyed", 0) == 1;
 	}
 
 	public override void ResetSave(MainScript main, string preStr)
 	{
-		preStr += base.name;
+		preStr += name;
 		PlayerPrefs.DeleteKey(preStr + "isBuyed");
 	}
 
 	protected override void Activate(MainScript main, Transform transform, string preStr)
 	{
-		double m = main.GetMoneyInTime(giveMoneyTime * 3600f);
-		Transform transform1 = GameObject.Find("PanelMoney").transform;
-		MainScript.flyingElementsManager.CreateX(count, rate, main, new FlyingElement.UpgradeSmth(main.UpgradeMoney), m, transform.position, transform1, string.Empty, MainScript.flyingElementsManager.coinSprite, 10, true);
+		double money = main.GetMoneyInTime(giveMoneyTime * 3600f);
+		Transform moneyPanel = GameObject.Find("PanelMoney").transform;
+		MainScript.flyingElementsManager.CreateX(count, rate, main, main.UpgradeMoney, money, transform.position, moneyPanel, string.Empty, MainScript.flyingElementsManager.coinSprite, 10, true);
 	}
 }

@@ -34,19 +34,19 @@ public class NoAdsBonusScript : BonusScriptableObject
 
 	public override void Save(MainScript main, string preStr)
 	{
-		preStr = base.name;
+		preStr = name;
 		PlayerPrefs.SetInt(preStr + "isBuyed", IsBuyed() ? 1 : 0);
 	}
 
 	public override void ResetSave(MainScript main, string preStr)
 	{
-		preStr = base.name;
+		preStr = name;
 		PlayerPrefs.DeleteKey(preStr + "isBuyed");
 	}
 
 	public override void Load(MainScript main, string preStr)
 	{
-		preStr = base.name;
+		preStr = name;
 		isBuyed = PlayerPrefs.GetInt(preStr + "isBuyed", 0) == 1;
 	}
 

@@ -37,32 +37,32 @@ public class SaleBonusScriptableObject : BonusScriptableObject
 
 	public override void Save(MainScript main, string preStr)
 	{
-		preStr = base.name;
+		preStr = name;
 		PlayerPrefs.SetInt(preStr + nameof (isBuyed), this.IsBuyed() ? 1 : 0);
 	}
 
 	public override void ResetSave(MainScript main, string preStr)
 	{
-		preStr = base.name;
+		preStr = name;
 		PlayerPrefs.DeleteKey(preStr + nameof (isBuyed));
 	}
 
 	public override void Load(MainScript main, string preStr)
 	{
-		preStr = base.name;
+		preStr = name;
 		isBuyed = PlayerPrefs.GetInt(preStr + nameof(isBuyed), 0) == 1;
 	}
 
 	protected override void Activate(MainScript main, Transform transform, string preStr)
 	{
 		List<BonusScriptableObject> bonuses = main.bonusPanel.bonuses;
-		for (int index1 = 0; index1 < bonuses.Count; ++index1)
+		for (int i = 0; i < bonuses.Count; ++i)
 		{
-			for (int index2 = 0; index2 < this.activatedBonuses.Length; ++index2)
+			for (int j = 0; j < this.activatedBonuses.Length; ++j)
 			{
-				if(bonuses[index1].name == this.activatedBonuses[index2])
+				if(bonuses[i].name == this.activatedBonuses[j])
 				{
-					bonuses[index1].Buy(BonusesScript.instance, transform, preStr, true);
+					bonuses[i].Buy(BonusesScript.instance, transform, preStr, true);
 				}
 			}
 		}

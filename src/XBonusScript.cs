@@ -56,14 +56,14 @@ public class XBonusScript : BonusScriptableObject
 
 	public override string GetDesc()
 	{
-		return Localizer.instance.GetText("xBonus") + xCost.ToString() + "X " + (this.type == BonusScriptableObject.Selection.coins ? String.Empty : Localizer.instance.GetText("Forever"));
+		return Localizer.instance.GetText("xBonus") + xCost.ToString() + "X " + (this.type == Selection.coins ? String.Empty : Localizer.instance.GetText("Forever"));
 	}
 
 	public override Sprite GetImage(MainScript main)
 	{
 		if (workshops.Count == main.workshops.Count)
 		{
-			if(type == BonusScriptableObject.Selection.coins)
+			if(type == Selection.coins)
 			{
 				return MainScript.shopScript.bonusImageCoins;
 			}
@@ -74,7 +74,7 @@ public class XBonusScript : BonusScriptableObject
 		}
 		else
 		{
-			if (type == BonusScriptableObject.Selection.coins)
+			if (type == Selection.coins)
 			{
 				return main.workshops[workshops[0]].bonusImageCoins;
 			}
@@ -104,7 +104,7 @@ public class XBonusScript : BonusScriptableObject
 	
 	public override void Save(MainScript main, string preStr)
 	{
-		preStr = preStr + base.name + gradeOf + grade.ToString() + (infinity ? "infinity" : "notinfinity");
+		preStr = preStr + name + gradeOf + grade.ToString() + (infinity ? "infinity" : "notinfinity");
 		PlayerPrefs.SetInt(preStr + "isBuyed", IsBuyed() ? 1 : 0);
 		if (infinity)
 			PlayerPrefs.SetInt(preStr + "InfinityLevel", level);
@@ -112,7 +112,7 @@ public class XBonusScript : BonusScriptableObject
 
 	public override void Load(MainScript main, string preStr)
 	{
-		preStr = preStr + base.name + gradeOf + grade.ToString() + (infinity ? "infinity" : "notinfinity");
+		preStr = preStr + name + gradeOf + grade.ToString() + (infinity ? "infinity" : "notinfinity");
 		isBuyed = PlayerPrefs.GetInt(preStr + "isBuyed", 0) == 1;
 		if (infinity)
 			level = PlayerPrefs.GetInt(preStr + "InfinityLevel", 1);
@@ -123,7 +123,7 @@ public class XBonusScript : BonusScriptableObject
 
 	public override void ResetSave(MainScript main, string preStr)
 	{
-		preStr = preStr + base.name + gradeOf + grade.ToString() + (infinity ? "infinity" : "notinfinity");
+		preStr = preStr + name + gradeOf + grade.ToString() + (infinity ? "infinity" : "notinfinity");
 		PlayerPrefs.DeleteKey(preStr + "isBuyed");
 		if (infinity)
 			PlayerPrefs.DeleteKey(preStr + "InfinityLevel");
