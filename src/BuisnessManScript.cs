@@ -15,12 +15,12 @@ public class BuisnessManScript : Person
 		{
 			anim = GetComponentInChildren<Animator>();
 		}
-		SellingPanelScript spS = main.canvas.gameObject.GetComponentInChildren<SellingPanelScript>(true);
-		if (spS == null)
+		SellingPanelScript sellingPanel = main.canvas.gameObject.GetComponentInChildren<SellingPanelScript>(true);
+		if (sellingPanel == null)
 		{
 			Debug.LogError("cant find sellingPanelScript");
 		}
-		SetSellingPanel(spS);
+		SetSellingPanel(sellingPanel);
 		anim.SetBool("Fly", true);
 		target = MainScript.gPoint;
 	}
@@ -48,7 +48,7 @@ public class BuisnessManScript : Person
 	{
 		if(canMove)
 		{
-			if(transform.position.y > target.transform.position.y)
+			if(transform.position.y > target.position.y)
 			{
 				transform.position = Vector3.Lerp(transform.position, target.position, moveSpeed * Time.deltaTime);
 			}

@@ -247,7 +247,7 @@ public class CameraMove : MonoBehaviour
 
     public void GoBottom()
     {
-        transform.position = new Vector3(transform.position.x, MainScript.downPoint.transform.position.y, transform.position.z);
+        transform.position = new Vector3(transform.position.x, MainScript.downPoint.position.y, transform.position.z);
         main.CheckCamBounds();
     }
 

@@ -47,7 +47,7 @@ public class CharacterScript : Person {
 		if (!prepare) {
 			transform.position = start;
 		}
-		int textureId = UnityEngine.Random.Range (0, ParamsManager.CharSet ().scins.Length);
+		int textureId = Random.Range (0, ParamsManager.CharSet ().scins.Length);
 		Sprite previus = ((GetPrevChar ().rend as SpriteRenderer).sprite);
 		Sprite sprite = ParamsManager.CharSet ().scins [textureId];
 		if (previus == sprite) {
@@ -68,7 +68,7 @@ public class CharacterScript : Person {
 
 		activateNext = false;
 		gameObject.SetActive (true);
-		baloon.gameObject.SetActive(false);
+		baloon.SetActive(false);
 		rope.gameObject.SetActive(false);
 		coll.enabled = true;
 		transform.position = new Vector3 (transform.position.x, ground.bounds.max.y + coll.bounds.extents.y, transform.position.z);
@@ -124,16 +124,16 @@ public class CharacterScript : Person {
 				if (!isGet) {
 					if (main != null) {
 						if (MainScript.getBaloonPoint.transform.position.x > transform.position.x) {
-							int num = 0;
-							var temp = main.GetBaloon (ref num);
-							if (temp != null) {
-								baloonSprite.sprite = temp;
-								baloon.gameObject.SetActive(true);
+							int workshopIndex = 0;
+							var sprite = main.GetBaloon (ref workshopIndex);
+							if (sprite != null) {
+								baloonSprite.sprite = sprite;
+								baloon.SetActive(true);
 								rope.gameObject.SetActive(true);
 								isGet = true;
 								anim.SetTrigger("GetBaloon");
 								coll.enabled = false;
-								ropeEnd.localPosition = main.workshops [num].SampleAnimalAssPos ();
+								ropeEnd.localPosition = main.workshops [workshopIndex].SampleAnimalAssPos ();
 							}
 						}
 					}

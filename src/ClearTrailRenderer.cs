@@ -19,10 +19,10 @@ using UnityEngine;
  
          for(int i = 0; i < pointNumber;i++)
          {
-             trail.SetPosition(i,Vector3.Lerp(point1.transform.position, point2.transform.position, (float)i / (float)(pointNumber - 1)));
+             trail.SetPosition(i,Vector3.Lerp(point1.position, point2.position, (float)i / (float)(pointNumber - 1)));
          }
  
-        trail.startColor = Color.white * Mathf.Abs(point2.transform.position.y - transform.position.y) / maxDistance;
+        trail.startColor = Color.white * Mathf.Abs(point2.position.y - transform.position.y) / maxDistance;
         trail.endColor = new Color(1f, 1f, 1f, 0f);
      }
  }

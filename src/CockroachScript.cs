@@ -68,7 +68,7 @@ public class CockroachScript : MonoBehaviour
         // The birka object shows only when this roll returns zero, using the settings entry for
         // the current bought count.
         isBirka = Random.Range(0, settingsPerWorkshop[MainScript.instance.BuyedWorkshopsCount() - 1].chanceRange) == 0;
-        birka.gameObject.SetActive(isBirka);
+        birka.SetActive(isBirka);
         Debug.Log("is Birka " + (isBirka ? "true" : "false"));
         lifetimeTimer = lifetime;
         // Re-enables tapping, which GiveMoney turns off after a birka payout.
@@ -149,8 +149,8 @@ public class CockroachScript : MonoBehaviour
                         // the fresh random point.
                         canMove = false;
                         Invoke("StartMove", Random.Range(0f, maxWaitTime));
-                        var camBounds = main.GetCamBounds();
-                        target = new Vector3(Random.Range(camBounds.min.x, camBounds.max.x), Random.Range(camBounds.min.y, camBounds.max.y), transform.position.z);
+                        var currentBounds = main.GetCamBounds();
+                        target = new Vector3(Random.Range(currentBounds.min.x, currentBounds.max.x), Random.Range(currentBounds.min.y, currentBounds.max.y), transform.position.z);
                     }
                     else
                     {

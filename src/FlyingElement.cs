@@ -142,7 +142,7 @@ public class FlyingElement : MonoBehaviour
             // Moves at moveSpeed toward the target, plus a sideways sine wobble scaled by the
             // remaining distance. Screen.width / 50 is integer division, so a 1080-pixel screen
             // gives 21 and a wobble of up to about 0.05 units per frame at the start.
-            transform.Translate((target.transform.position - transform.position).normalized * moveSpeed * Time.deltaTime + Vector3.right * sin / (Screen.width / 50) * distCof);
+            transform.Translate((target.position - transform.position).normalized * moveSpeed * Time.deltaTime + Vector3.right * sin / (Screen.width / 50) * distCof);
             distToTarget -= Mathf.Abs(lastPos.y - transform.position.y);
             distToTarget = Mathf.Clamp(distToTarget, 0, fullDistance);
             float lerpBorder = 0.5f;

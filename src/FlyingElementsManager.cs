@@ -55,7 +55,7 @@ public class FlyingElementsManager : MonoBehaviour {
             MainScript.flyingElementsManager.Create(false, main, null, 0, pos + Vector3.up, null, "+" + MathHelper.DoubleToBeautyText(upgradeCount), null, order+1);
         }
 
-        CreateDelegate cd = () => {
+        CreateDelegate createDelegate = () => {
 
             Create(false, main, upgrade, System.Math.Truncate( upgradeCount / count) , pos, target_, string.Empty, sp, order);
 
@@ -63,7 +63,7 @@ public class FlyingElementsManager : MonoBehaviour {
 
         // Starting a coroutine by name accepts a single argument, so count, delay and the spawn
         // delegate travel together in an object array.
-        StartCoroutine("CreateXCorutine", new object[] { count ,time, cd});
+        StartCoroutine("CreateXCorutine", new object[] { count ,time, createDelegate});
 
     }
 

@@ -2,15 +2,15 @@ using UnityEngine;
 
 /*
  * --- Grade ---
- *  Used to store information about an Student's grade
+ *  One step of the upgrade switcher: the label it shows and how many levels a press buys
 */
 
 [System.Serializable]
 public class Grade
 {
     // Grade
-    public string name;     // Course name
-    public int value;       // Grade value
+    public string name;     // Label on the switcher
+    public int value;       // Levels per press; 0 or less buys as many as the coins allow
 
     // Constructor
     public Grade()

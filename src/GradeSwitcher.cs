@@ -9,25 +9,25 @@ using System.Collections.Generic;
 public class GradeSwitcher : MonoBehaviour
 {
     public Text gradeText;
-    int gridIterator = 0;
+    int gradeIndex = 0;
     public List<Grade> grades = new List<Grade>();
     MainScript main;
     // Use this for initialization
     void Start()
     {
         main = Camera.main.GetComponent<MainScript>();
-        gradeText.text = grades[gridIterator].name;
+        gradeText.text = grades[gradeIndex].name;
     }
 
     public void SwitchGrade()
     {
         // Wraps to the first grade after the last; the list must not be empty.
-        gridIterator++;
-        if (gridIterator >= grades.Count)
+        gradeIndex++;
+        if (gradeIndex >= grades.Count)
         {
-            gridIterator = 0;
+            gradeIndex = 0;
         }
-        gradeText.text = grades[gridIterator].name;
+        gradeText.text = grades[gradeIndex].name;
 
         main.UpdateWorkshopsParametres();
         main.UpgradeButtons();
@@ -35,11 +35,11 @@ public class GradeSwitcher : MonoBehaviour
 
     public int GetGrade()
     {
-        return grades[gridIterator].value;
+        return grades[gradeIndex].value;
     }
 
     public string GetGradeName()
     {
-        return grades[gridIterator].name;
+        return grades[gradeIndex].name;
     }
 }

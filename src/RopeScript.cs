@@ -56,36 +56,36 @@ using UnityEngine;
              lineRend.positionCount = segmentsCount + 2;
          }
  
-         lineRend.SetPosition(0, startPos.transform.position);
-         lineRend.SetPosition(lineRend.positionCount - 1, endPos.transform.position);
+         lineRend.SetPosition(0, startPos.position);
+         lineRend.SetPosition(lineRend.positionCount - 1, endPos.position);
          segmentStrechedLength = stretchingLength / (segmentsCount + 1);
-        float ll = 0;
+        float ropeLength = 0;
         for (int i = 1; i < lineRend.positionCount - 1; i++)
         {
             Vector3 pos = lineRend.GetPosition(i);
-            Vector3 pos2 = startPos.position + (endPos.position - startPos.position) / (lineRend.positionCount - 1) * i;
+            Vector3 targetPos = startPos.position + (endPos.position - startPos.position) / (lineRend.positionCount - 1) * i;
             Vector3 nextPos = lineRend.GetPosition(i + 1);
             Vector3 prevPos = lineRend.GetPosition(i - 1);
             float nextLength = (nextPos - pos).magnitude;
             float prevLength = (prevPos - pos).magnitude;
-            float abbLength = (nextPos - pos2).magnitude;
+            float targetToNextLength = (nextPos - targetPos).magnitude;
 
-            pos2 += Vector3.down * gravityForce * Mathf.Sin(((float)i / (float)lineRend.positionCount) * Mathf.PI) * (1f - Mathf.Clamp01(length / stretchingLength));
-            float l = nextLength / abbLength;
+            targetPos += Vector3.down * gravityForce * Mathf.Sin(((float)i / (float)lineRend.positionCount) * Mathf.PI) * (1f - Mathf.Clamp01(length / stretchingLength));
+            float stretch = nextLength / targetToNextLength;
             Vector3 finalPos = pos;
             if (!instant)
             {
-                finalPos = Vector3.Lerp(pos, pos2, Time.deltaTime * airMove * l);
+                finalPos = Vector3.Lerp(pos, targetPos, Time.deltaTime * airMove * stretch);
             }
             else
             {
-                finalPos = pos2;
+                finalPos = targetPos;
             }
             lineRend.SetPosition(i, finalPos);
-            ll += (lineRend.GetPosition(i + 1) - pos).magnitude;
+            ropeLength += (lineRend.GetPosition(i + 1) - pos).magnitude;
         }
 
-        ll += (lineRend.GetPosition(1) - lineRend.GetPosition(0)).magnitude;
-        length = ll;
+        ropeLength += (lineRend.GetPosition(1) - lineRend.GetPosition(0)).magnitude;
+        length = ropeLength;
      }
  }

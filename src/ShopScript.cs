@@ -60,7 +60,7 @@ public class ShopScript : MonoBehaviour
     {
         if (table != null && animalRenderer != null)
         {
-            table.transform.position = new Vector3(table.position.x, animalRenderer.bounds.min.y, table.position.z);
+            table.position = new Vector3(table.position.x, animalRenderer.bounds.min.y, table.position.z);
         }
     }
 
@@ -111,7 +111,7 @@ public class ShopScript : MonoBehaviour
         closeButton = ruporPanel.Find("Close").GetComponent<Button>();
         RemapButtons();
         timerText = ruporPanel.Find("TimerText").GetComponent<Text>();
-        workTimeText = ruporPanel.Find("plash").transform.Find("workTime").GetComponent<Text>();
+        workTimeText = ruporPanel.Find("plash").Find("workTime").GetComponent<Text>();
         descText = ruporPanel.Find("Descr").GetComponent<Text>();
         workTimeText.text = ParamsManager.Wholeparams().ruporTimeHours.ToString();
         descText.text += " в " + costIncrease.ToString() + " раза";

@@ -111,7 +111,7 @@ public class WorkshopScript : MonoBehaviour {
         finishTime = GetAnimationLength(anim, "Finish");
         prepareTime = GetAnimationLength(anim, "Prepare");
         blowingTime = GetAnimationLength(anim, "Blowing");
-        buyButtonPos = transform.Find("Build").transform.position;
+        buyButtonPos = transform.Find("Build").position;
         animationAnimal.sprite = animalFrames[0];
     }
 
@@ -120,16 +120,16 @@ public class WorkshopScript : MonoBehaviour {
     }
 
     private void Start() {
-        GameObject amimalSample = new GameObject();
-        amimalSample.transform.SetParent(transform, false);
-        amimalSample.name = "animalSample";
-        var sprRend = amimalSample.AddComponent<SpriteRenderer>();
+        GameObject animalSample = new GameObject();
+        animalSample.transform.SetParent(transform, false);
+        animalSample.name = "animalSample";
+        var sprRend = animalSample.AddComponent<SpriteRenderer>();
         sprRend.sprite = animalFrames[animalFrames.Count - 1];
         GameObject ass = new GameObject();
-        ass.transform.SetParent(amimalSample.transform, false);
+        ass.transform.SetParent(animalSample.transform, false);
         ass.name = "sampleAnimalAss";
         ass.transform.position = AssFindScript.FindAss(sprRend, sprRend.sprite);
-        amimalSample.gameObject.SetActive(false);
+        animalSample.SetActive(false);
         sampleAnimalAssPos = ass.transform.localPosition;
         ReCalculateParameters();
         UpgradeAllProcessTime();
@@ -312,9 +312,9 @@ public class WorkshopScript : MonoBehaviour {
     }
 
     public float GetMiningSpeed(double level_) {
-        float speed = (AllProcessTime(level_) - (prepareTime + finishTime)/moveSpeed);
-        speed = Mathf.Clamp(speed, 0.1f, speed);
-        return 1.0f / speed;
+        float blowingDuration = (AllProcessTime(level_) - (prepareTime + finishTime)/moveSpeed);
+        blowingDuration = Mathf.Clamp(blowingDuration, 0.1f, blowingDuration);
+        return 1.0f / blowingDuration;
     }
 
     public float AllProcessTime(double level_) {
@@ -566,7 +566,7 @@ public class WorkshopScript : MonoBehaviour {
     }
 
     public bool Load(string prefName) {
-        isBuyed = ((PlayerPrefs.GetInt(prefName) == 1) ? true : false);
+        isBuyed = PlayerPrefs.GetInt(prefName) == 1;
         level = PlayerPrefs.GetInt("Level" + prefName);
         ReCalculateParameters();
         LoadXFactors(prefName);
@@ -578,7 +578,6 @@ public class WorkshopScript : MonoBehaviour {
     }
 
     private void Update() {
-        bool isLastWorkshop = workshopLevel == 0;
         if (touchIncremented > 1) {
             touchIncremented -= Time.deltaTime * ParamsManager.TouchParams().touchPowerReInc * GetNowTouchPower();
         } else {
