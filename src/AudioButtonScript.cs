@@ -10,12 +10,12 @@ public class AudioButtonScript : MonoBehaviour
     public GameObject soundOn;
     void Start()
     {
-        soundOn.gameObject.SetActive(AudioManager.instance.isSoundsOn);
+        soundOn.SetActive(AudioManager.instance.isSoundsOn);
     }
     public void SwitchSound()
     {
         AudioManager.instance.SwitchSound();
         AudioManager.instance.SwitchMusic();
-        soundOn.gameObject.SetActive(AudioManager.instance.isSoundsOn);
+        soundOn.SetActive(AudioManager.instance.isSoundsOn);
     }
 }

@@ -6,11 +6,11 @@ public class BlackBackScript : MonoBehaviour
 
     private void OnEnable()
     {
-        panelBlock.gameObject.SetActive(true);
+        panelBlock.SetActive(true);
     }
 
     private void OnDisable()
     {
-        panelBlock.gameObject.SetActive(false);
+        panelBlock.SetActive(false);
     }
 }

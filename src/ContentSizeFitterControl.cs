@@ -18,14 +18,14 @@ public class ContentSizeFitterControl : MonoBehaviour
     public void Fit()
     {
         float width = LayoutUtility.GetPreferredSize(transform as RectTransform, 0);
-        float addN = 0;
-        Vector2 OffsetsMinMax = Vector2.zero;
+        float contentPadding = 0;
+        Vector2 contentSizeDelta = Vector2.zero;
 
         if(fitContent != null)
         {
-            addN = (fitContent as RectTransform).rect.size.x * 2f;
-            OffsetsMinMax = (fitContent as RectTransform).sizeDelta;
-            width += addN;
+            contentPadding = (fitContent as RectTransform).rect.size.x * 2f;
+            contentSizeDelta = (fitContent as RectTransform).sizeDelta;
+            width += contentPadding;
         }
 
         if (!fitter.enabled)
@@ -39,7 +39,7 @@ public class ContentSizeFitterControl : MonoBehaviour
         if (width > (transform.parent as RectTransform).rect.size.x)
         {
             fitter.enabled = false;
-            (transform as RectTransform).sizeDelta = new Vector2((transform.parent as RectTransform).rect.size.x - OffsetsMinMax.x * 2f, (transform as RectTransform).sizeDelta.y);
+            (transform as RectTransform).sizeDelta = new Vector2((transform.parent as RectTransform).rect.size.x - contentSizeDelta.x * 2f, (transform as RectTransform).sizeDelta.y);
         }
         else
         {

@@ -23,7 +23,7 @@ public class EventsForAnimator : MonoBehaviour
     private void OnEnable()
     {
         if(manageBlackBack)
-            blackBack.gameObject.SetActive(true);
+            blackBack.SetActive(true);
         animator = GetComponent<Animator>();
         if (IsParametrExist("Open"))
         {
@@ -48,7 +48,7 @@ public class EventsForAnimator : MonoBehaviour
     public void DestroyGO()
     {
         if (manageBlackBack && !CheckOtherWindowsOpened(false))
-            blackBack.gameObject.SetActive(false);
+            blackBack.SetActive(false);
         Destroy(gameObject);
     }
 
@@ -72,7 +72,7 @@ public class EventsForAnimator : MonoBehaviour
     {
         Debug.Log("EventForAnimator start close window");
         if (manageBlackBack && !CheckOtherWindowsOpened(false))
-            blackBack.gameObject.SetActive(false);
+            blackBack.SetActive(false);
         animator = GetComponent<Animator>();
         if(!animator.enabled)
         {

@@ -32,7 +32,7 @@ public class EvterenLogoScript : MonoBehaviour
     {
         audioSource.PlayOneShot(bubbleSound);
         RectTransform explosionTransform = explosion.rectTransform;
-        CopyTransform(ref explosionTransform, image.transform.GetChild(0).transform as RectTransform);
+        CopyTransform(ref explosionTransform, image.transform.GetChild(0) as RectTransform);
         image.gameObject.SetActive(false);
         if (coruetine != null)
         {
@@ -67,10 +67,10 @@ public class EvterenLogoScript : MonoBehaviour
 
     IEnumerator LoadAsyncLoading()
     {
-        AsyncOperation async = SceneManager.LoadSceneAsync("LoadingScene");
-        async.allowSceneActivation = false;
+        AsyncOperation loadOperation = SceneManager.LoadSceneAsync("LoadingScene");
+        loadOperation.allowSceneActivation = false;
         yield return new WaitForSeconds(preLoadDelayMinutes);
-        async.allowSceneActivation = true;
+        loadOperation.allowSceneActivation = true;
     }
 
     private void Awake()
@@ -82,8 +82,8 @@ public class EvterenLogoScript : MonoBehaviour
     public void SkipPolicy()
     {
         PlayerPrefs.SetInt("isPolicyAgree", 1);
-        stegoPanel.gameObject.SetActive(true);
-        policyPanel.gameObject.SetActive(false);
+        stegoPanel.SetActive(true);
+        policyPanel.SetActive(false);
         coruetine = StartCoroutine(ChangeSpriteCoruetine());        
         StartCoroutine(LoadAsyncLoading());
     }
@@ -96,8 +96,8 @@ public class EvterenLogoScript : MonoBehaviour
         }
         else
         {
-            stegoPanel.gameObject.SetActive(false);
-            policyPanel.gameObject.SetActive(true);
+            stegoPanel.SetActive(false);
+            policyPanel.SetActive(true);
         }
     }
 }

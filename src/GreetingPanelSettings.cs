@@ -97,10 +97,10 @@ public class GreetingPanelSettings : MonoBehaviour
         MainScript.instance.WaitFowAds(delegate 
         {
             Debug.Log("UseAds");
-            AdsController.Instance().ShowAd(AdsProvider.AdType.unskipablevideo, delegate (bool b)
+            AdsController.Instance().ShowAd(AdsProvider.AdType.unskipablevideo, delegate (bool watched)
             {
                 Debug.Log("Showing ads");
-                if (b == true)
+                if (watched)
                 {
                     Debug.Log("Ads is shown successfully");
                     {
@@ -118,9 +118,9 @@ public class GreetingPanelSettings : MonoBehaviour
 
     public void UseAds2()
     {
-        AdsController.Instance().ShowAd(AdsProvider.AdType.unskipablevideo, delegate (bool b)
+        AdsController.Instance().ShowAd(AdsProvider.AdType.unskipablevideo, delegate (bool watched)
         {
-            if (b == true)
+            if (watched)
             {       
                 // After one successful ad, waits 0.2 s and runs UseAds, which shows its own ad
                 // before paying money * gradeForAds; money is scaled so that the two pay gradeForAds2.

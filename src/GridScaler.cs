@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 public class GridScaler : MonoBehaviour
 {
-    RectTransform main;
+    RectTransform parentRect;
     public GridLayoutGroup grid;
     public bool square;
     Vector2 spacing;
@@ -16,7 +16,7 @@ public class GridScaler : MonoBehaviour
 
     private void Awake()
     {
-        main = transform.parent as RectTransform;
+        parentRect = transform.parent as RectTransform;
         grid = GetComponent<GridLayoutGroup>();
     }
 
@@ -33,13 +33,13 @@ public class GridScaler : MonoBehaviour
     [ContextMenu("Fix")]
     public void Fix()
     {
-        if(main == null)
+        if(parentRect == null)
         {
             return;
         }
 
-        float w = main.rect.width / cols;
-        float h = main.rect.height / rows;
+        float w = parentRect.rect.width / cols;
+        float h = parentRect.rect.height / rows;
         grid.cellSize = new Vector2(w, square ? w : h);
     }
 }

@@ -27,19 +27,19 @@ public class LanguageChoosePanel : MonoBehaviour
         //create new
         for (int i = 0; i < localizations.Length; i++)
         {
-            GameObject gg = Instantiate(languagePrefab, transform);
-            Sprite sp = Resources.Load<Sprite>(path + "/" + localizations[i].langCode);
-            gg.GetComponent<Image>().sprite = sp;
+            GameObject langButton = Instantiate(languagePrefab, transform);
+            Sprite flagSprite = Resources.Load<Sprite>(path + "/" + localizations[i].langCode);
+            langButton.GetComponent<Image>().sprite = flagSprite;
 
             int index = i;
-            gg.GetComponent<Button>().onClick.AddListener(() => { SetLang(localizations[index].langCode, sp); });
+            langButton.GetComponent<Button>().onClick.AddListener(() => { SetLang(localizations[index].langCode, flagSprite); });
         }
     }
 
-    public void SetLang(string localization, Sprite sp)
+    public void SetLang(string langCode, Sprite flagSprite)
     {
-        Localizer.instance.SetLang(localization);
-        langImage.sprite = sp;
+        Localizer.instance.SetLang(langCode);
+        langImage.sprite = flagSprite;
 
         for(int i = 0; i < MainScript.instance.workshops.Count;i++)
         {

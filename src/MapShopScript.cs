@@ -54,17 +54,17 @@ public class MapShopScript : MonoBehaviour {
         anim = GetComponentInChildren<Animator>();
         costText = transform.Find("MoneyCost").GetComponentInChildren<Text>();
 
-        arrow.gameObject.SetActive(false);
+        arrow.SetActive(false);
 
         if (isOpened && isExist) {
             costText.transform.parent.gameObject.SetActive(false);
             siluetImage.gameObject.SetActive(false);
 
             if (SceneManager.GetActiveScene().name == sceneName) {
-                arrow.gameObject.SetActive(true);
+                arrow.SetActive(true);
             }
             else {
-                arrow.gameObject.SetActive(false);
+                arrow.SetActive(false);
             }
 
 
@@ -98,8 +98,8 @@ public class MapShopScript : MonoBehaviour {
 
         Image[] images = anim.GetComponentsInChildren<Image>();
 
-        foreach (Image i in images) {
-            i.enabled = mode;
+        foreach (Image image in images) {
+            image.enabled = mode;
         }
 
 

@@ -6,12 +6,12 @@ public class NotificationButtoScript : MonoBehaviour
 
     void Start()
     {
-        notificationsOn.gameObject.SetActive(MyNotificationManager.instance.IsNotificationsOn());
+        notificationsOn.SetActive(MyNotificationManager.instance.IsNotificationsOn());
     }
 
     public void Switch()
     {
         MyNotificationManager.instance.Switch();
-        notificationsOn.gameObject.SetActive(MyNotificationManager.instance.IsNotificationsOn());
+        notificationsOn.SetActive(MyNotificationManager.instance.IsNotificationsOn());
     }
 }

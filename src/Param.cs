@@ -84,17 +84,17 @@ public class Param
         return upgradeButton.interactable;
     }
     // Сохранения/Загрузки
-    public void Save(string str)
+    public void Save(string keyPrefix)
     {
-        PlayerPrefs.SetInt(str + "Level", level);
-        PlayerPrefs.SetInt(str + "Upgrader", upgrader);
-        PlayerPrefs.SetInt(str + "upgradeCount", upgradeCount);
+        PlayerPrefs.SetInt(keyPrefix + "Level", level);
+        PlayerPrefs.SetInt(keyPrefix + "Upgrader", upgrader);
+        PlayerPrefs.SetInt(keyPrefix + "upgradeCount", upgradeCount);
     }
-    public void Load(string str)
+    public void Load(string keyPrefix)
     {
-        level = PlayerPrefs.GetInt(str + "Level", 1);
-        upgrader = PlayerPrefs.GetInt(str + "Upgrader");
-        upgradeCount = PlayerPrefs.GetInt(str + "upgradeCount");
+        level = PlayerPrefs.GetInt(keyPrefix + "Level", 1);
+        upgrader = PlayerPrefs.GetInt(keyPrefix + "Upgrader");
+        upgradeCount = PlayerPrefs.GetInt(keyPrefix + "upgradeCount");
     }
     // Установка начальных значений
     public void Set(MainScript main)

@@ -78,10 +78,10 @@ public class SellingPanelScript : MonoBehaviour
     {
         MainScript.instance.WaitFowAds(() =>
         {
-            AdsController.Instance().ShowAd(AdsProvider.AdType.unskipablevideo, b =>
+            AdsController.Instance().ShowAd(AdsProvider.AdType.unskipablevideo, watched =>
             {
                 // Sells only when the ad callback reports true; otherwise nothing happens.
-                if (b)
+                if (watched)
                 {
                     isWatchedAds = true;
                     Sell();

@@ -28,7 +28,7 @@ public class TutorialScript : MonoBehaviour
 
     int phase = -1;
 
-    UnityAction ev;
+    UnityAction clickListener;
 
     public AnimationCurve cameraStartMoveCurve;
     public float cameraStartMoveSpeed = 10;
@@ -72,7 +72,6 @@ public class TutorialScript : MonoBehaviour
         commentText.transform.parent.gameObject.SetActive(false);
         //Верхняя панель
         upperPanel = YouCharackterScript.instance.openButton.transform.parent;
-        HorizontalLayoutGroup hlg = upperPanel.GetComponent<HorizontalLayoutGroup>();
         for (int i = 0; i < upperPanel.childCount; i++)
         {
             var image = upperPanel.GetChild(i).GetComponent<Image>();
@@ -92,7 +91,6 @@ public class TutorialScript : MonoBehaviour
 
     public void UpdateUpperPanel()
     {
-        MainScript main = MainScript.instance;
         MainScript.instance.dimondsText.transform.parent.gameObject.SetActive(phase >= 7);
         MainScript.instance.bonusPanel.openCoinsButton.gameObject.SetActive(phase >= 7);
         MainScript.instance.bonusPanel.openDimondsButton.gameObject.SetActive(phase >= 7);
@@ -106,9 +104,9 @@ public class TutorialScript : MonoBehaviour
         {
             var image = upperPanel.GetChild(i).GetComponent<Image>();
             bool isEnabled = upperPanel.GetChild(i).gameObject.name == "CloseBonusesButton"
-                || (phase >= 6 && upperPanel.GetChild(i).transform == MainScript.instance.bonusPanel.openButton.transform)
-                || (upperPanel.GetChild(i).transform == YouCharackterScript.instance.openButton.transform && (PlayerPrefs.GetInt("isTeachToPump", 0) == 1 || phase == 101))
-                || ((phase == 11 || PlayerPrefs.GetInt("isTeachToMap", 0) == 1) && upperPanel.GetChild(i).transform == MainScript.instance.openMapBtn.transform);
+                || (phase >= 6 && upperPanel.GetChild(i) == MainScript.instance.bonusPanel.openButton.transform)
+                || (upperPanel.GetChild(i) == YouCharackterScript.instance.openButton.transform && (PlayerPrefs.GetInt("isTeachToPump", 0) == 1 || phase == 101))
+                || ((phase == 11 || PlayerPrefs.GetInt("isTeachToMap", 0) == 1) && upperPanel.GetChild(i) == MainScript.instance.openMapBtn.transform);
             upperPanel.GetChild(i).GetComponent<Button>().enabled = isEnabled;
             NotificationPoint point = upperPanel.GetChild(i).GetComponentInChildren<NotificationPoint>();
             if (point != null)
@@ -148,7 +146,7 @@ public class TutorialScript : MonoBehaviour
         {
             finger.gameObject.SetActive(true);
             fingerAnimator.SetTrigger("Restart");
-            finger.transform.position = main.workshops[0].buyButton.transform.Find("CoinNText").transform.position + Vector3.right * fingerRenderer.bounds.size.x / 2;
+            finger.position = main.workshops[0].buyButton.transform.Find("CoinNText").position + Vector3.right * fingerRenderer.bounds.size.x / 2;
         }
         ///Подсказка улучшения
         else if (phase == 2)//подсказка на покупку второго водпровода
@@ -156,20 +154,20 @@ public class TutorialScript : MonoBehaviour
             finger.gameObject.SetActive(true);
             fingerAnimator.SetBool("Tap", true);
             main.workshops[0].upgradeButton.gameObject.SetActive(false);//На время скрываем кнопку
-            finger.transform.position = main.workshops[0].speedEffect.transform.position + new Vector3(0.8f, -0.25f, 0) * fingerRenderer.bounds.size.x;
+            finger.position = main.workshops[0].speedEffect.transform.position + new Vector3(0.8f, -0.25f, 0) * fingerRenderer.bounds.size.x;
         }
         else if (phase == 3)//подсказка на улучшение первого раза
         {
             finger.gameObject.SetActive(true);
             fingerAnimator.SetBool("Tap", false);
-            finger.transform.position = main.workshops[0].upgradeButton.transform.position;
-            ev = () =>
+            finger.position = main.workshops[0].upgradeButton.transform.position;
+            clickListener = () =>
             {
                 finger.gameObject.SetActive(false);
-                main.workshops[0].upgradeButton.onClick.RemoveListener(ev);
-                ev = null;
+                main.workshops[0].upgradeButton.onClick.RemoveListener(clickListener);
+                clickListener = null;
             };
-            main.workshops[0].upgradeButton.onClick.AddListener(ev);
+            main.workshops[0].upgradeButton.onClick.AddListener(clickListener);
             main.workshops[0].upgradeButton.gameObject.SetActive(true);//Возвращаем кнопку
         }
         else if (phase == 4)//подсказка свайпа
@@ -180,7 +178,7 @@ public class TutorialScript : MonoBehaviour
                 fingerAnimator.SetTrigger("Swipe");
                 swipeFingerShown = false;
                 finger.parent = transform;
-                finger.transform.position = Vector3.zero + Vector3.right * main.cameraBounds.extents.y / 4;
+                finger.position = Vector3.zero + Vector3.right * main.cameraBounds.extents.y / 4;
             }
             else
             {
@@ -208,22 +206,22 @@ public class TutorialScript : MonoBehaviour
             finger.parent = null;
             fingerRenderer.sortingOrder = 0;
             finger.localScale = new Vector3(finger.localScale.y, finger.localScale.y, finger.localScale.z);
-            finger.transform.position = ShopScript.instance.transform.position + Vector3.up * fingerRenderer.bounds.size.y / 2;
-            ev = () =>
+            finger.position = ShopScript.instance.transform.position + Vector3.up * fingerRenderer.bounds.size.y / 2;
+            clickListener = () =>
             {
                 StartNextPhase();
             };
-            ShopScript.activateButton.onClick.AddListener(ev);
-            ShopScript.closeButton.onClick.AddListener(ev);
+            ShopScript.activateButton.onClick.AddListener(clickListener);
+            ShopScript.closeButton.onClick.AddListener(clickListener);
         }
         else if (phase == 8)
         {
             finger.gameObject.SetActive(false);
-            if (ev != null)
+            if (clickListener != null)
             {
-                ShopScript.activateButton.onClick.RemoveListener(ev);
-                ShopScript.closeButton.onClick.RemoveListener(ev);
-                ev = null;
+                ShopScript.activateButton.onClick.RemoveListener(clickListener);
+                ShopScript.closeButton.onClick.RemoveListener(clickListener);
+                clickListener = null;
             }
         }
         else if (phase == 9)
@@ -232,7 +230,7 @@ public class TutorialScript : MonoBehaviour
             {
                 finger.gameObject.SetActive(false);
                 fingerAnimator.SetBool("Tap", false);
-                finger.transform.position = main.workshops[5].transform.position + new Vector3(2, -0.5f, 0) * fingerRenderer.bounds.size.x;
+                finger.position = main.workshops[5].transform.position + new Vector3(2, -0.5f, 0) * fingerRenderer.bounds.size.x;
             }
             else
             {
@@ -272,18 +270,18 @@ public class TutorialScript : MonoBehaviour
                 finger.localPosition = Vector3.zero;
                 finger.localScale = new Vector3(-finger.localScale.y, finger.localScale.y, finger.localScale.z);
                 fingerRenderer.sortingOrder = 3;
-                ev = () =>
+                clickListener = () =>
                 {
                     Debug.Log("Teached to pump");
                     PlayerPrefs.SetInt("isTeachToPump", 1);
                     finger.parent = null;
                     fingerRenderer.sortingOrder = 0;
                     finger.localScale = new Vector3(finger.localScale.y, finger.localScale.y, finger.localScale.z);
-                    YouCharackterScript.instance.openButton.onClick.RemoveListener(ev);
-                    ev = null;
+                    YouCharackterScript.instance.openButton.onClick.RemoveListener(clickListener);
+                    clickListener = null;
                     ReturnPhase();
                 };
-                YouCharackterScript.instance.openButton.onClick.AddListener(ev);
+                YouCharackterScript.instance.openButton.onClick.AddListener(clickListener);
             }
             else
             {
@@ -463,7 +461,7 @@ public class TutorialScript : MonoBehaviour
                 //Если существует кнопка нужного бонуса и отображается вкладка улучшений
                 if (bonusTransform != null && (BonusesScript.instance.GetOpenedPanelIndex() == 1 || finger.parent != null))
                 {
-                    Button b = bonusTransform.transform.GetComponentInChildren<Button>();
+                    Button bonusButton = bonusTransform.GetComponentInChildren<Button>();
                     if (finger.parent != null)//Если палец привязан к родителю
                     {
                         finger.parent = null;
@@ -471,7 +469,7 @@ public class TutorialScript : MonoBehaviour
                         BonusesScript.instance.OpenBonusPanel(1);
                     }
                     Vector3[] corners = new Vector3[4];
-                    (b.transform as RectTransform).GetWorldCorners(corners);
+                    (bonusButton.transform as RectTransform).GetWorldCorners(corners);
                     finger.position = corners[0] + new Vector3(fingerRenderer.bounds.size.x / 4, 0, 0);
                 }
                 else

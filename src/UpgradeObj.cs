@@ -37,24 +37,24 @@ public class UpgradeObj
         costInCostPanel.GetComponentInChildren<Text>().text = cost.ToString();
         buyedText = costPanel.Find("buyedText");
     }
-    public void SetActiveMod(Image charackterImage, bool mode, bool active)
+    public void SetActiveMod(Image charackterImage, bool isBought, bool isNext)
     {
         // Skips slots whose SetParams has not run yet.
         if (icon != null)
         {
             // Bought and next slots stay visible, but only the next one is clickable; later slots
             // show the closed panel instead.
-            btn.gameObject.SetActive(active || mode);
-            btn.enabled = active;
+            btn.gameObject.SetActive(isNext || isBought);
+            btn.enabled = isNext;
             xPlash.gameObject.SetActive(btn.gameObject.activeSelf);
             closedPanel.gameObject.SetActive(!btn.gameObject.activeSelf);
             icon.gameObject.SetActive(btn.gameObject.activeSelf);
-            costInCostPanel.gameObject.SetActive(!mode);
-            buyedText.gameObject.SetActive(mode);
+            costInCostPanel.gameObject.SetActive(!isBought);
+            buyedText.gameObject.SetActive(isBought);
             // Outfits not yet bought show as a black silhouette.
-            icon.color = mode ? Color.white : Color.black;
+            icon.color = isBought ? Color.white : Color.black;
 
-            if (mode)
+            if (isBought)
             {
                 // Callers walk the slots in index order, so the last bought outfit's sprite wins.
                 charackterImage.sprite = charImage;

@@ -68,7 +68,7 @@ public class YouCharackterScript : MonoBehaviour
         // indexing throws.
         for (int i = 0; i < ParamsManager.SellerCharParams().upgrades.Length; i++)
         {
-            ParamsManager.SellerCharParams().upgrades[i].SetParams(clothesUpgrades[i].transform, BuyUpgrade);
+            ParamsManager.SellerCharParams().upgrades[i].SetParams(clothesUpgrades[i], BuyUpgrade);
         }
 
         UpdateUpgrades();
@@ -152,25 +152,25 @@ public class YouCharackterScript : MonoBehaviour
 
     public bool SetActivateMode()
     {
-        bool was = false;
+        bool canUpgrade = false;
 
         // Separate ifs rather than a short-circuit, so all three buttons get refreshed.
         if (expLevel.ActivateUpgrade(exp))
         {
-            was = true;
+            canUpgrade = true;
         }
         if (baloonCostLevel.ActivateUpgrade(exp))
         {
-            was = true;
+            canUpgrade = true;
         }
         if (timeAfterCloseLevel.ActivateUpgrade(exp))
         {
-            was = true;
+            canUpgrade = true;
         }
 
-        openButton.GetComponentInChildren<NotificationPoint>(true).SetMode(was);
+        openButton.GetComponentInChildren<NotificationPoint>(true).SetMode(canUpgrade);
 
-        return was;
+        return canUpgrade;
     }
 
     public void AddExp(double exp_)

@@ -61,23 +61,23 @@ namespace GameCore.Localization
             Debug.Log("Curr lang string " + currentLang);
 
             localizations = Resources.LoadAll<Localization>(rootPath);
-            bool check = false;
+            bool langFound = false;
             for (int i = 0; i < localizations.Length; i++)
             {
                 Debug.Log(localizations[i].langCode);
                 if (localizations[i].langCode == currentLang)
                 {
-                    check = true;
+                    langFound = true;
                     break;
                 }
             }
 
-            if (!check )
+            if (!langFound)
             {
                 Debug.LogError("Lang " + currentLang + " is not exist");
             }
 
-            if (!check)
+            if (!langFound)
             {
                 Debug.LogError("Set default lang");
                 this.SetLang(defaultLang);
@@ -90,7 +90,7 @@ namespace GameCore.Localization
 
         public static bool Inited()
         {
-            return _instance == null ? false : true;
+            return _instance != null;
         }
 
         public Localization[] GetLocalizations()
