@@ -15,20 +15,18 @@ public class CalculateUpgradeTimeScript : MonoBehaviour {
 
     public static float CalculateTime(WorkshopScript workshop, WorkshopScript nextWorkshop) {
 
-        int a;
-        float result = _Calculatetime(workshop, nextWorkshop.buildingCost, out a);
-
-        return result;
+        int level;
+        return _Calculatetime(workshop, nextWorkshop.buildingCost, out level);
 
     }
 
     [ContextMenu("CalculateTime")]
     public void Calc() {
 
-        int rr;
-        float result = _Calculatetime(workshopObj1, WorkshopObj2.buildingCost, out rr);
+        int level;
+        float result = _Calculatetime(workshopObj1, WorkshopObj2.buildingCost, out level);
 
-        Debug.Log("Calculated time "+result+" l="+rr);
+        Debug.Log("Calculated time "+result+" l="+level);
 
     }
 
@@ -64,7 +62,7 @@ public class CalculateUpgradeTimeScript : MonoBehaviour {
             l++;
             prev = result;
 
-            result = (float)CalculateIntegral(x => (float)(workshop.UpgradeCost(x) / workshop.MoneyPerSecondInternal(x)), 0, l) + (float)(price / workshop.MoneyPerSecondInternal(l));
+            result = CalculateIntegral(x => (float)(workshop.UpgradeCost(x) / workshop.MoneyPerSecondInternal(x)), 0, l) + (float)(price / workshop.MoneyPerSecondInternal(l));
         }
 
         l--;
@@ -80,7 +78,7 @@ public class CalculateUpgradeTimeScript : MonoBehaviour {
     }
 
     /// <summary>
-    /// Вычисляет упора
+    /// Вычисляет цену, накопление которой займёт desiredTime
     /// </summary>
     /// <param name="desiredTime">Требуемое время, часов</param>
     public static double CalculatePrice(WorkshopScript workshop, WorkshopScript nextWorkshop, float desiredTime) {
@@ -91,15 +89,15 @@ public class CalculateUpgradeTimeScript : MonoBehaviour {
         desiredTime *= 3600f;
         if (result < 1000.0) result = 1000.0;
 
-        int r;
-        float time = _Calculatetime( workshop, result, out r);
+        int level;
+        float time = _Calculatetime( workshop, result, out level);
 
         // Doubling brackets the answer: l keeps the last price whose time stayed below
         // desiredTime, and result keeps the first price that reached it.
         while (time < desiredTime) {
             l = result;
             result *= 2.0;
-             time = _Calculatetime(workshop, result, out r);
+             time = _Calculatetime(workshop, result, out level);
 
         }
 
@@ -113,11 +111,11 @@ public class CalculateUpgradeTimeScript : MonoBehaviour {
 
         while (!isPrecise && count++ < 30) {
 
-            float time2 = _Calculatetime(workshop, result, out r);
+            float time2 = _Calculatetime(workshop, result, out level);
 
             
             result = (left + right) / 2.0;
-            time = _Calculatetime(workshop, result, out r);
+            time = _Calculatetime(workshop, result, out level);
 
             if (time < desiredTime) left = result;
             else right = result;

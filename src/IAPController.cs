@@ -167,11 +167,11 @@ public class IAPController : MonoBehaviour, IStoreListener
         return PurchaseProcessingResult.Complete;
     }
 
-    public void OnPurchaseFailed(Product item, PurchaseFailureReason r)
+    public void OnPurchaseFailed(Product item, PurchaseFailureReason reason)
     {
 
         Log("Purchase failed: " + item.definition.id);
-        Log(r);
+        Log(reason);
         m_PurchaseInProgress = false;
         HideBlock();
     }

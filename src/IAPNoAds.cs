@@ -11,7 +11,7 @@ public class IAPNoAds : MonoBehaviour
     void Start()
     {
         if (restoreButton != null)
-            restoreButton.gameObject.SetActive(false);
+            restoreButton.SetActive(false);
     }
 
     public void NoAds()
@@ -20,7 +20,7 @@ public class IAPNoAds : MonoBehaviour
         AdsController.Instance().NoAds();
 
         if (restoreButton != null)
-            restoreButton.gameObject.SetActive(false);
+            restoreButton.SetActive(false);
     }
 
     // Update is called once per frame

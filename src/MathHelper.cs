@@ -16,8 +16,7 @@ public class MathHelper : MonoBehaviour
 
         if (add < 5)
             add = 5;
-        double result = RoundTo(number, add);
-        return result;
+        return RoundTo(number, add);
     }
 
     public static string DoubleToBeautyText(double number)

@@ -62,7 +62,7 @@ public class OwnAdsProvider : AdsProvider
     /// <summary>
     /// Audio pause flag, time scale and volume saved by StartShow and restored by StopShow.
     /// </summary>
-    bool audoListenerPause;
+    bool audioListenerPause;
     float timeScale;
     float volume;
     List<bool> states = new List<bool>();
@@ -177,7 +177,7 @@ public class OwnAdsProvider : AdsProvider
 
         img.sprite = Sprite.Create(req.texture, Rect.MinMaxRect(0, 0, req.texture.width, req.texture.height), Vector2.zero);
 
-        float resolution = (float)Screen.width / (float)Screen.height;
+        float screenAspect = (float)Screen.width / (float)Screen.height;
         float imageAR = img.sprite.textureRect.width / img.sprite.textureRect.height;
 
         // The scaler matches width when the image is relatively wider than the screen and height
@@ -187,7 +187,7 @@ public class OwnAdsProvider : AdsProvider
             CanvasScaler cs = adCanvas.GetComponent<CanvasScaler>();
             cs.referenceResolution = new Vector2(1920, 1080);
 
-            if (imageAR > resolution)
+            if (imageAR > screenAspect)
             {
                 cs.matchWidthOrHeight = 0.0f;
             }
@@ -201,7 +201,7 @@ public class OwnAdsProvider : AdsProvider
             CanvasScaler cs = adCanvas.GetComponent<CanvasScaler>();
             cs.referenceResolution = new Vector2(1080, 1920);
 
-            if (imageAR > resolution)
+            if (imageAR > screenAspect)
             {
                 cs.matchWidthOrHeight = 0.0f;
             }
@@ -365,7 +365,7 @@ public class OwnAdsProvider : AdsProvider
     void StartShow()
     {
         volume = AudioListener.volume;
-        audoListenerPause = AudioListener.pause;
+        audioListenerPause = AudioListener.pause;
         timeScale = Time.timeScale;
 
         AudioListener.volume = 1;
@@ -411,7 +411,7 @@ public class OwnAdsProvider : AdsProvider
     void StopShow()
     {
         AudioListener.volume = volume;
-        AudioListener.pause = audoListenerPause;
+        AudioListener.pause = audioListenerPause;
         Time.timeScale = timeScale;
 
         if (objects == null)
@@ -458,10 +458,10 @@ public class OwnAdsProvider : AdsProvider
     GameObject[] RootObjects()
     {
         List<GameObject> result = new List<GameObject>();
-        Transform[] objects = FindObjectsOfType<Transform>();
-        for (int i = 0; i < objects.Length; ++i)
+        Transform[] transforms = FindObjectsOfType<Transform>();
+        for (int i = 0; i < transforms.Length; ++i)
         {
-            GameObject go = objects[i].root.gameObject;
+            GameObject go = transforms[i].root.gameObject;
             if (result.Contains(go) == false)
             {
                 result.Add(go);

@@ -46,9 +46,7 @@ public class ReadXLSX : MonoBehaviour
 
         using (var memStream = new MemoryStream(arrBytes))
         {
-            var book = new XSSFWorkbook(memStream);
-
-            return book;
+            return new XSSFWorkbook(memStream);
         }
     }
 

@@ -66,7 +66,7 @@ public class UnityAdsProvider : AdsProvider
         Logger.Instance().Log("Unity inited " + inited + " " + Advertisement.isInitialized);
 
 
-        StartCoroutine(TestCoroutine());
+        StartCoroutine(AdResultCoroutine());
     }
 
     /// <summary>
@@ -88,7 +88,7 @@ public class UnityAdsProvider : AdsProvider
             if (loadBanner)
             {
                 BannerLoadOptions bannerOptions = new BannerLoadOptions();
-                bannerOptions.errorCallback = new BannerLoadOptions.ErrorCallback(BannerFailedToLoad);
+                bannerOptions.errorCallback = BannerFailedToLoad;
 
                 Advertisement.Banner.Load(unityAdsBannerZone, bannerOptions);
 
@@ -163,7 +163,7 @@ public class UnityAdsProvider : AdsProvider
     }
 
     /// <summary>
-    /// Passed from AdFinished to TestCoroutine, so the result callback runs from the coroutine
+    /// Passed from AdFinished to AdResultCoroutine, so the result callback runs from the coroutine
     /// rather than from inside the ad SDK's call.
     /// </summary>
     bool adFinished;
@@ -174,7 +174,7 @@ public class UnityAdsProvider : AdsProvider
     /// with true for Finished and false for Skipped or any other result, and clears the flag for
     /// the next ad.
     /// </summary>
-    IEnumerator TestCoroutine()
+    IEnumerator AdResultCoroutine()
     {
         while (true)
         {
@@ -214,7 +214,7 @@ public class UnityAdsProvider : AdsProvider
     }
 
     /// <summary>
-    /// Records the outcome and clears showing; the result callback is left to TestCoroutine.
+    /// Records the outcome and clears showing; the result callback is left to AdResultCoroutine.
     /// </summary>
     void AdFinished(UnityEngine.Monetization.ShowResult result)
     {
