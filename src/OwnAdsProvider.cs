@@ -122,7 +122,7 @@ public class OwnAdsProvider : AdsProvider
 
         if (updateImage == false)
         {
-            if (System.IO.File.Exists(Application.persistentDataPath + "/Data/" + fname) == true)
+            if (System.IO.File.Exists(Application.persistentDataPath + "/Data/" + fname))
             {
                 Debug.LogError("!!!!!!!!!!!![OwnAdsProvider.Initialize] load local image");
                 Texture2D texture = LoadTexture(Application.persistentDataPath + "/Data/" + fname);
@@ -248,7 +248,7 @@ public class OwnAdsProvider : AdsProvider
             write_path = Application.persistentDataPath + "/Data/" + fname;
             Logger.Instance().Log("Store to " + write_path);
 
-            if (System.IO.File.Exists(write_path) == true)
+            if (System.IO.File.Exists(write_path))
             {
                 Logger.Instance().Log("Delete file");
                 System.IO.File.Delete(write_path);

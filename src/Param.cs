@@ -148,7 +148,7 @@ public class Param
             if (upgrader >= ProgressSubdivNumber(level))
             {
                 level++;
-                MainScript.flyingElementsManager.CreateX(dimondsNumber, 0.05f, main, new FlyingElement.UpgradeSmth(main.UpgradeDimonds), dimondsNumber, upgradeButton.transform.position, main.dimondsText.transform,  "+" + dimondsNumber, MainScript.flyingElementsManager.dimondSprite,10,false);
+                MainScript.flyingElementsManager.CreateX(dimondsNumber, 0.05f, main, main.UpgradeDimonds, dimondsNumber, upgradeButton.transform.position, main.dimondsText.transform,  "+" + dimondsNumber, MainScript.flyingElementsManager.dimondSprite,10,false);
 
                 upgrader = 0;
             }

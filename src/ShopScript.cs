@@ -246,7 +246,7 @@ public class ShopScript : MonoBehaviour
     {
         while (true)
         {
-            yield return new WaitForSeconds(UnityEngine.Random.Range(helloPeriod, helloPeriod * 2) * 60);
+            yield return new WaitForSeconds(Random.Range(helloPeriod, helloPeriod * 2) * 60);
             if (!IsActive())
             {
                 anim.SetTrigger("Hello");
